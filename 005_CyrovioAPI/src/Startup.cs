@@ -7,13 +7,14 @@ using Owin;
 namespace Cyrovio.API
 {
     /// <summary>
-    /// OWIN entry point registered by the assembly-level OwinStartup attribute; no middleware is
-    /// added here.
+    /// OWIN entry point registered by the assembly-level OwinStartup attribute; maps the SignalR
+    /// hubs (NotificationHub).
     /// </summary>
     public class Startup
     {
         public void Configuration(IAppBuilder app)
         {
+            app.MapSignalR();
         }
     }
 }

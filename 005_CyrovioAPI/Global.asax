@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Cyrovio.Procument.API.WebApiApplication" Language="C#" %>
