@@ -1,10 +1,6 @@
-using Owin;
-using Microsoft.Owin;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.Common.BusinessLayer.Jwt;
-using System.Web.Unity;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.Results;
 using System.Net;
 using System.Net.Http;

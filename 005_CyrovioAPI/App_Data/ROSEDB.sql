@@ -1,0 +1,197 @@
+-- The program's database (ROSEDB.db): its tables, views and the rows it needs before anyone signs in.
+-- start.sh makes App_Data/ROSEDB.db from this script when the file is missing.
+
+-- Common (000): users, organisation roles, projects, customers, positions
+CREATE TABLE t100SecurityUsers (
+  UserID INTEGER PRIMARY KEY,
+  UserName nvarchar,
+  Password nvarchar,
+  PersonelCode nvarchar,
+  LastName nvarchar,
+  FirstName nvarchar,
+  PersianLastName nvarchar,
+  PersianFirstName nvarchar,
+  IsMan bit,
+  SexID int,
+  Phone nvarchar,
+  CellPhone nvarchar,
+  ExtensionNo nvarchar,
+  StartJob datetime,
+  CompanyEmail nvarchar,
+  PersonalEmail nvarchar,
+  Address nvarchar,
+  Image nvarchar,
+  Pic blob,
+  PicName nvarchar,
+  PicSize int,
+  PicContentType nvarchar,
+  Enable bit NOT NULL,
+  HisUserName nvarchar,
+  HisPassword nvarchar,
+  IsChangedUserPassword bit,
+  NoMandateTimesheet bit NOT NULL
+);
+CREATE TABLE t100SecutityUserType (
+  UserTypeID INTEGER PRIMARY KEY,
+  Parent int,
+  UserTypeName nvarchar,
+  TypeID int NOT NULL,
+  DateIn datetime NOT NULL,
+  DateUpDate datetime,
+  Disable bit NOT NULL,
+  ProjectID uniqueidentifier,
+  Code nvarchar,
+  FOREIGN KEY (Parent) REFERENCES t100SecutityUserType (UserTypeID)
+);
+CREATE TABLE t400ProjectsWBSManagement (
+  ID INTEGER PRIMARY KEY,
+  ProjectID uniqueidentifier NOT NULL,
+  ProjectName nvarchar,
+  IsActive bit NOT NULL,
+  IsTender bit NOT NULL,
+  IsFeasibility bit NOT NULL,
+  InPMISSystem bit NOT NULL,
+  TransmittalName nvarchar,
+  RevisionPrefix nvarchar,
+  DataCenterPath nvarchar,
+  SenederLogo nvarchar,
+  RecieverLogo nvarchar,
+  ReportProjectTitle nvarchar,
+  ReportContractNo nvarchar,
+  ProjectP3ID int,
+  CreationDate datetime NOT NULL,
+  UNIQUE (ProjectID)
+);
+CREATE TABLE TProjectCustomer (
+  ID INTEGER PRIMARY KEY,
+  ProjectID uniqueidentifier NOT NULL,
+  CustomerID uniqueidentifier NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID),
+  FOREIGN KEY (CustomerID) REFERENCES TCustomer (CustomerID)
+);
+CREATE TABLE TCustomer (
+  ID INTEGER PRIMARY KEY,
+  CustomerID uniqueidentifier NOT NULL,
+  Name nvarchar,
+  ContactName nvarchar,
+  Address nvarchar,
+  Tel nvarchar,
+  Fax nvarchar,
+  CustomerTypeID uniqueidentifier NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (CustomerTypeID) REFERENCES TCustomerType (ID),
+  UNIQUE (CustomerID)
+);
+CREATE TABLE TCustomerType (
+  ID uniqueidentifier NOT NULL,
+  Title nvarchar,
+  Type tinyint NOT NULL,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE TPosition (
+  ID int NOT NULL,
+  Position nvarchar,
+  ParentID int,
+  IsProjectized bit NOT NULL,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE TOrganizationPosition (
+  ID INTEGER PRIMARY KEY,
+  UserID int NOT NULL,
+  PositionID int NOT NULL,
+  OrganizationRoleID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (UserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (PositionID) REFERENCES TPosition (ID),
+  FOREIGN KEY (OrganizationRoleID) REFERENCES t100SecutityUserType (UserTypeID)
+);
+CREATE TABLE TProjectPosition (
+  ID INTEGER PRIMARY KEY,
+  ProjectID uniqueidentifier NOT NULL,
+  UserID int NOT NULL,
+  PositionID int NOT NULL,
+  DisciplineID int,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (UserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (PositionID) REFERENCES TPosition (ID),
+  FOREIGN KEY (DisciplineID) REFERENCES t100SecutityUserType (UserTypeID),
+  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID)
+);
+CREATE TABLE VPrimaveraProject (
+  ID int NOT NULL,
+  Title nvarchar,
+  PRIMARY KEY (ID)
+);
+CREATE VIEW VProjectCustomer AS
+SELECT c.CustomerID, c.Name, pc.ProjectID, ct.Type AS CustomerType, c.ContactName
+FROM TProjectCustomer pc
+JOIN TCustomer c      ON c.CustomerID = pc.CustomerID
+JOIN TCustomerType ct ON ct.ID = c.CustomerTypeID;
+
+-- Attached files (004)
+CREATE TABLE TAttachedFile (
+  ID INTEGER PRIMARY KEY,
+  EntityID int NOT NULL,
+  EntityType tinyint NOT NULL,
+  Path nvarchar,
+  FileName nvarchar,
+  FileSize int NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL
+);
+
+-- Seed rows
+-- The first administrator: user name admin, password admin (stored as User.Login checks it: hex SHA-256).
+INSERT INTO t100SecurityUsers (UserID, UserName, Password, PersonelCode, FirstName, LastName, SexID, CompanyEmail, Enable, NoMandateTimesheet)
+VALUES (1, 'CORP-DOMAIN\admin', '8c6976e5b5410415bde908bd4dee15dfb167a9c873fc4bb8a81f6f2ab448a918', '1000', 'System', 'Administrator', 3, 'admin@localhost', 1, 1);
+
+-- Organisation roles: the disciplines, and the organisations the code names (Enums.Organization).
+INSERT INTO t100SecutityUserType (UserTypeID, Parent, UserTypeName, TypeID, DateIn, Disable, Code) VALUES
+ (1, NULL, 'Civil', 1, '2020-01-01 00:00:00', 0, 'CV'),
+ (2, NULL, 'Mechanical', 1, '2020-01-01 00:00:00', 0, 'ME'),
+ (3, NULL, 'Electrical', 1, '2020-01-01 00:00:00', 0, 'EL'),
+ (4, NULL, 'Piping', 1, '2020-01-01 00:00:00', 0, 'PI'),
+ (5, NULL, 'Instrument', 1, '2020-01-01 00:00:00', 0, 'IN'),
+ (101, NULL, 'Achievement Support', 2, '2020-01-01 00:00:00', 0, 'AS'),
+ (102, NULL, 'FMO', 2, '2020-01-01 00:00:00', 0, 'FMO'),
+ (103, NULL, 'Research and Development', 2, '2020-01-01 00:00:00', 0, 'RD');
+
+-- Positions: the ids the code uses (Roles, Enums.Position, DefaultWorkFlowUserRole, EUserRole, ActionRoles).
+INSERT INTO TPosition (ID, Position, ParentID, IsProjectized) VALUES
+ (2, 'PMU Member', NULL, 0),
+ (4, 'Expert', NULL, 1),
+ (5, 'Observer', NULL, 1),
+ (6, 'Commenter', NULL, 1),
+ (7, 'Task Bank', NULL, 1),
+ (8, 'Unit Leader', NULL, 1),
+ (13, 'Head QA', NULL, 1),
+ (18, 'Admin Support', NULL, 1),
+ (20, 'EM Approval', NULL, 1),
+ (21, 'Coordinator', NULL, 1),
+ (22, 'Project Manager', NULL, 1),
+ (23, 'Deputy Project Manager', NULL, 1),
+ (24, 'Section Head', NULL, 1),
+ (25, 'Discipline Head', NULL, 0),
+ (26, 'Role Head', NULL, 0),
+ (27, 'PSL', NULL, 1),
+ (28, 'Organisation Support', NULL, 1),
+ (29, 'Unit Leader Manager', NULL, 0),
+ (30, 'Secretary', NULL, 0),
+ (31, 'Middle Manager', NULL, 0),
+ (32, 'Operation Manager', NULL, 0),
+ (33, 'Boss', NULL, 0),
+ (36, 'Engineering Manager', NULL, 0),
+ (40, 'DMM', NULL, 1),
+ (41, 'QC', NULL, 1),
+ (42, 'Clerk', NULL, 1),
+ (43, 'PM', NULL, 1),
+ (44, 'Procurement Manager', NULL, 1),
+ (45, 'PMO Director', NULL, 1),
+ (46, 'Project Manager (procurement)', NULL, 1),
+ (47, 'Project Director', NULL, 1);
+
+-- Customer types (Enums.CustomerType).
+INSERT INTO TCustomerType (ID, Title, Type) VALUES
+ ('6a0e2f57-2c5e-4b8e-9d43-1c1a7d0f0001', 'Client', 1),
+ ('6a0e2f57-2c5e-4b8e-9d43-1c1a7d0f0002', 'Subcontractor', 2);
