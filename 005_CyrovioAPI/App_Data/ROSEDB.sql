@@ -1,6 +1,8 @@
 -- The program's database (ROSEDB.db): its tables, views and the rows it needs before anyone signs in.
 -- start.sh makes App_Data/ROSEDB.db from this script when the file is missing.
 
+-- Guid links (ProjectID, CustomerID) are no associations of the EF model, so EF does not order
+-- their inserts: those foreign keys are checked when the transaction commits.
 -- Common (000): users, organisation roles, projects, customers, positions
 CREATE TABLE t100SecurityUsers (
   UserID INTEGER PRIMARY KEY,
@@ -67,8 +69,8 @@ CREATE TABLE TProjectCustomer (
   ProjectID uniqueidentifier NOT NULL,
   CustomerID uniqueidentifier NOT NULL,
   CreationDate datetime NOT NULL,
-  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID),
-  FOREIGN KEY (CustomerID) REFERENCES TCustomer (CustomerID)
+  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID) DEFERRABLE INITIALLY DEFERRED,
+  FOREIGN KEY (CustomerID) REFERENCES TCustomer (CustomerID) DEFERRABLE INITIALLY DEFERRED
 );
 CREATE TABLE TCustomer (
   ID INTEGER PRIMARY KEY,
@@ -116,7 +118,7 @@ CREATE TABLE TProjectPosition (
   FOREIGN KEY (UserID) REFERENCES t100SecurityUsers (UserID),
   FOREIGN KEY (PositionID) REFERENCES TPosition (ID),
   FOREIGN KEY (DisciplineID) REFERENCES t100SecutityUserType (UserTypeID),
-  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID)
+  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID) DEFERRABLE INITIALLY DEFERRED
 );
 CREATE TABLE VPrimaveraProject (
   ID int NOT NULL,

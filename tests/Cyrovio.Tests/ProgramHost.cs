@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -62,6 +63,32 @@ namespace Cyrovio.Tests
 
         public static JToken Json(HttpResponseMessage response) =>
             JToken.Parse(response.Content.ReadAsStringAsync().Result);
+
+        /// <summary>
+        /// Signs in through api/token/post and sends the token with every later request.
+        /// </summary>
+        public void SignIn(string username = "admin", string password = "admin")
+        {
+            var token = (string)Json(Post("api/token/post", new { username, password }));
+            Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        }
+
+        public JToken GetOk(string path) => Ok(Get(path));
+
+        public JToken PostOk(string path, object body) => Ok(Post(path, body));
+
+        private static JToken Ok(HttpResponseMessage response)
+        {
+            var text = response.Content.ReadAsStringAsync().Result;
+            if (response.StatusCode != HttpStatusCode.OK)
+                throw new InvalidOperationException((int)response.StatusCode + " " + response.RequestMessage.RequestUri + ": " + text);
+            return text.Length == 0 ? null : JToken.Parse(text);
+        }
+
+        /// <summary>
+        /// Runs SQL on the program's database, for rows that come from outside this program.
+        /// </summary>
+        public void Sql(string sql) => TestDatabase.Run(Path.Combine(AppData, "ROSEDB.db"), sql);
 
         public void Dispose()
         {

@@ -18,10 +18,25 @@ namespace Cyrovio.Tests
         {
             Directory.CreateDirectory(folder);
             var script = Path.Combine(ProgramHost.RepositoryRoot, "005_CyrovioAPI", "App_Data", "ROSEDB.sql");
-            using (var sqlite = Process.Start(new ProcessStartInfo("sqlite3", Path.Combine(folder, "ROSEDB.db") + " \".read '" + script + "'\"") { UseShellExecute = false }))
-                sqlite.WaitForExit();
+            Run(Path.Combine(folder, "ROSEDB.db"), ".read '" + script + "'");
             AppDomain.CurrentDomain.SetData("DataDirectory", folder);
             SignIn("CORP-DOMAIN\\admin");
+        }
+
+        public void Sql(string sql) => Run(Path.Combine(folder, "ROSEDB.db"), sql);
+
+        public static void Run(string database, string sql)
+        {
+            var start = new ProcessStartInfo("sqlite3", "-bail " + database) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardError = true };
+            using (var sqlite = Process.Start(start))
+            {
+                sqlite.StandardInput.WriteLine(sql);
+                sqlite.StandardInput.Close();
+                var error = sqlite.StandardError.ReadToEnd();
+                sqlite.WaitForExit();
+                if (sqlite.ExitCode != 0)
+                    throw new InvalidOperationException(error);
+            }
         }
 
         public static void SignIn(string userName)

@@ -1,6 +1,7 @@
 namespace Cyrovio.Common.BusinessLayer.User
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Security.Cryptography;
     using System.Text;
@@ -39,6 +40,14 @@ namespace Cyrovio.Common.BusinessLayer.User
         }
 
         /// <summary>
+        /// The distinct users of a query, each over its row.
+        /// </summary>
+        internal static List<User> MakeList(ROSEDBCommonEntities context, IQueryable<t100SecurityUsers> query)
+        {
+            return query.Distinct().ToList().Select(u => new User(context, u)).ToList();
+        }
+
+        /// <summary>
         /// The enabled user of that name (with or without the domain) and password; null when
         /// there is none.
         /// </summary>
@@ -71,7 +80,15 @@ namespace Cyrovio.Common.BusinessLayer.User
 
         public string FullName
         {
-            get { return Entity.FirstName + " " + Entity.LastName; }
+            get { return FullNameOf(Entity); }
+        }
+
+        /// <summary>
+        /// A user's display name: first name, then last name; null for no user.
+        /// </summary>
+        internal static string FullNameOf(t100SecurityUsers user)
+        {
+            return user == null ? null : user.FirstName + " " + user.LastName;
         }
 
         public string PersonelCode

@@ -8,7 +8,6 @@ using System.Web.Http;
 using System.Web.Http.Results;
 using Cyrovio.Common.BusinessLayer.SecurityManagement;
 using Cyrovio.Common.BusinessLayer.Exceptions;
-using Cyrovio.Api.Common.Validators;
 using Cyrovio.Common.BusinessLayer.Jwt;
 using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Api.Common.Models;

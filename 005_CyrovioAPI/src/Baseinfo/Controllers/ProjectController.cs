@@ -10,7 +10,6 @@ namespace Cyrovio.Api.Baseinfo.Controllers
     using System.Web.Http.Results;
     using Cyrovio.Common.BusinessLayer.Exceptions;
     using Cyrovio.Common.BusinessLayer;
-    using Cyrovio.Common.BusinessLayer.WorkFlow;
     using Cyrovio.Api.Common.Controllers;
     using System.Linq;
     using Cyrovio.Common.BusinessLayer.Jwt;

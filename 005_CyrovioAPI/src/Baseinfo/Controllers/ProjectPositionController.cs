@@ -4,9 +4,7 @@ using Cyrovio.Common.BusinessLayer.Jwt;
 using Cyrovio.Common.BusinessLayer.SecurityManagement;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.Api.Common.Controllers;
-using Cyrovio.Api.Common.Middlewares;
 using Cyrovio.Api.Common.Models;
-using Cyrovio.Api.Common.Models.DataTableApiModel;
 using Cyrovio.Api.Baseinfo.Models;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Net;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using Cyrovio.Api.Common.Models.SelectTwoApiModel;
 
 namespace Cyrovio.Api.Baseinfo.Controllers
 {
@@ -40,7 +37,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         {
             List<ServerError> errors = new List<ServerError>();
             var entity = pos.MakeFilledDomainEntity();
-            if (entity.Save(out errors))
+            if (entity.Save(ref errors))
                 return ResponseMessage(Request.CreateResponse<int>(entity.ID));
             else
             {

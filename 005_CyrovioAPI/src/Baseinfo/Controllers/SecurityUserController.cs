@@ -3,10 +3,7 @@ using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.BusinessLayer.Jwt;
 using Cyrovio.Common.BusinessLayer.SecurityManagement;
 using Cyrovio.Api.Common.Controllers;
-using Cyrovio.Api.Common.Middlewares;
 using Cyrovio.Api.Common.Models;
-using Cyrovio.Api.Common.Models.DataTableApiModel;
-using Cyrovio.Api.Common.Models.SelectTwoApiModel;
 using Cyrovio.Api.Baseinfo.Models;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +34,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         {
             List<ServerError> errors = new List<ServerError>();
             var entity = user.MakeFilledDomainEntity();
-            if (entity.Save(out errors))
+            if (entity.Save(ref errors))
                 return ResponseMessage(Request.CreateResponse<int>(entity.ID));
             else
             {

@@ -1,4 +1,5 @@
 using Cyrovio.Api.Common.Models;
+using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.SecurityManagement;
 using System;
 using System.Collections.Generic;

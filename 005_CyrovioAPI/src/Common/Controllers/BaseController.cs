@@ -2,7 +2,6 @@ using Cyrovio.Api.Common.Models;
 using Cyrovio.Api.Controllers;
 using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Jwt;
-using Cyrovio.Common.Exceptions;
 using System.Net.Http;
 using System.Web.Http;
 
