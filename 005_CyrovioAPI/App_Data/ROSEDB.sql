@@ -131,6 +131,88 @@ FROM TProjectCustomer pc
 JOIN TCustomer c      ON c.CustomerID = pc.CustomerID
 JOIN TCustomerType ct ON ct.ID = c.CustomerTypeID;
 
+-- PCT levels (007): completion percentages by purpose of issue, with their conditions
+CREATE TABLE TPCTLevel (
+  ID INTEGER PRIMARY KEY,
+  ProjectID uniqueidentifier NOT NULL,
+  CustomerID uniqueidentifier NOT NULL,
+  Class nvarchar,
+  PurposeOfIssueID int NOT NULL,
+  PCT float NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (PurposeOfIssueID) REFERENCES TPurposeOfIssue (ID)
+);
+CREATE TABLE TPCTCondition (
+  ID INTEGER PRIMARY KEY,
+  Feild tinyint NOT NULL,
+  Value nvarchar,
+  PCTLevelID int NOT NULL,
+  ConditionOprand tinyint NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (PCTLevelID) REFERENCES TPCTLevel (ID) ON DELETE CASCADE
+);
+CREATE TABLE TPurposeOfIssue (
+  ID INTEGER PRIMARY KEY,
+  Title nvarchar,
+  Description nvarchar,
+  Type tinyint NOT NULL
+);
+
+-- Primavera (P6) rows, from outside this program: the documents of each P6 project with their
+-- schedule activities (VTaskDocument), and the document-activity links (TASKDOC).
+CREATE TABLE VTaskDocument (
+  Id int NOT NULL,
+  ProjId int,
+  ProjectID uniqueidentifier NOT NULL,
+  DocShortName nvarchar,
+  DocTitle nvarchar,
+  DisciplineType nvarchar,
+  DisciplineShort nvarchar,
+  DisciplineName nvarchar,
+  DisciplineId int NOT NULL,
+  doc_catg_id int,
+  doc_catg_name nvarchar,
+  wbs_id int NOT NULL,
+  Start datetime,
+  Finish datetime,
+  task_id int NOT NULL,
+  PlanManHour decimal,
+  PRIMARY KEY (Id, task_id)
+);
+CREATE TABLE TASKDOC (
+  ProjectID uniqueidentifier NOT NULL,
+  proj_id int NOT NULL,
+  doc_id int NOT NULL,
+  doc_short_name nvarchar NOT NULL,
+  doc_catg_name nvarchar,
+  wbs_id int NOT NULL,
+  task_id int NOT NULL,
+  dueDate datetime NOT NULL,
+  actv_code_name nvarchar,
+  PRIMARY KEY (ProjectID, doc_id, task_id)
+);
+CREATE VIEW VDocumentCategory AS
+SELECT DISTINCT doc_catg_id AS ID, doc_catg_name AS Title FROM VTaskDocument WHERE doc_catg_id IS NOT NULL;
+
+-- Primavera document weights (009): one row per P6 document (its number and name come with the
+-- row from P6); Weight, SubcontractorWeight and Class are kept by this program.
+CREATE TABLE TPrimaveraDocument (
+  ID INTEGER PRIMARY KEY,
+  ProjectID int,
+  DocumentNo nvarchar,
+  DocumentName nvarchar,
+  Weight float,
+  SubcontractorWeight float,
+  Class nvarchar,
+  CreationDate datetime NOT NULL,
+  UNIQUE (ProjectID, DocumentNo)
+);
+CREATE VIEW VWbsDocument AS
+SELECT a.ProjectID, a.proj_id, d.DocumentNo AS doc_short_name, d.DocumentName AS doc_name, a.doc_id, a.wbs_id,
+       a.doc_catg_name, a.dueDate, a.task_id, a.actv_code_name, d.Weight, d.SubcontractorWeight, d.Class
+FROM TASKDOC a
+JOIN TPrimaveraDocument d ON d.ProjectID = a.proj_id AND d.DocumentNo = a.doc_short_name;
+
 -- Attached files (004)
 CREATE TABLE TAttachedFile (
   ID INTEGER PRIMARY KEY,
@@ -192,6 +274,17 @@ INSERT INTO TPosition (ID, Position, ParentID, IsProjectized) VALUES
  (45, 'PMO Director', NULL, 1),
  (46, 'Project Manager (procurement)', NULL, 1),
  (47, 'Project Director', NULL, 1);
+
+-- Purposes of issue (Type 1) and document statuses, the comment codes of a review (Type 2).
+INSERT INTO TPurposeOfIssue (ID, Title, Description, Type) VALUES
+ (1, 'IFA', 'Issued for approval', 1),
+ (2, 'IFI', 'Issued for information', 1),
+ (3, 'IFC', 'Issued for construction', 1),
+ (4, 'AFC', 'Approved for construction', 1),
+ (11, 'A', 'Approved', 2),
+ (12, 'B', 'Approved with comments', 2),
+ (13, 'C', 'Revise and resubmit', 2),
+ (14, 'D', 'Rejected', 2);
 
 -- Customer types (Enums.CustomerType).
 INSERT INTO TCustomerType (ID, Title, Type) VALUES

@@ -73,6 +73,13 @@ namespace Cyrovio.Tests
             Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
         }
 
+        public HttpResponseMessage Upload(string path, string fileName, byte[] content)
+        {
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(content), "file", fileName);
+            return Client.PostAsync(path, form).Result;
+        }
+
         public JToken GetOk(string path) => Ok(Get(path));
 
         public JToken PostOk(string path, object body) => Ok(Post(path, body));

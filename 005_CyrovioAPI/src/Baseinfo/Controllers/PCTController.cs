@@ -8,11 +8,9 @@ namespace Cyrovio.Api.Baseinfo.Controllers
     using System.Net.Http;
     using System.Web.Http;
     using System.Web.Http.Results;
-    using Cyrovio.BaseInfo.DataAccessLayer;
+    using Cyrovio.BaseInfo.BusinessLayer;
     using Cyrovio.Common.BusinessLayer.Exceptions;
-    using Cyrovio.Common.BusinessLayer.ErrorLog;
     using Cyrovio.Common.BusinessLayer;
-    using Cyrovio.Common.BusinessLayer.WorkFlow;
     using Cyrovio.Api.Common.Controllers;
     using Cyrovio.AttachFile.BusinessLayer;
     using System.Linq;

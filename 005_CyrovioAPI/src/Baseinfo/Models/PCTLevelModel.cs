@@ -71,9 +71,9 @@ namespace Cyrovio.Api.Baseinfo.Models
             i.PCT = this.pct;
             foreach (var item in conditions)
             {
-                // A posted condition whose id already exists is skipped, so edits to its field,
-                // operator or value are not saved.
-                if (!(i.Conditions.Any(p => p.ID == item.id)))
+                // A posted condition whose id is already stored is skipped, so edits to its field,
+                // operator or value are not saved; id 0 is always a new condition.
+                if (item.id == 0 || !(i.Conditions.Any(p => p.ID == item.id)))
                 {
                     var c = i.MakeConditionInstance();
                     c.Feild = (Cyrovio.Common.BusinessLayer.Enums.ConditionFeild)item.feild;
