@@ -213,6 +213,116 @@ SELECT a.ProjectID, a.proj_id, d.DocumentNo AS doc_short_name, d.DocumentName AS
 FROM TASKDOC a
 JOIN TPrimaveraDocument d ON d.ProjectID = a.proj_id AND d.DocumentNo = a.doc_short_name;
 
+-- Tasks and transmittals (001)
+CREATE TABLE TTask (
+  ID INTEGER PRIMARY KEY,
+  TaskType tinyint NOT NULL,
+  Subject nvarchar,
+  Revision nvarchar,
+  Description nvarchar,
+  DocumentTitle nvarchar,
+  TaskStatus tinyint,
+  ParentID int,
+  StartDate datetime,
+  DueDate datetime,
+  Priority int,
+  ActualStart datetime,
+  ActualFinish datetime,
+  ProgressPercent int NOT NULL,
+  ProjectID uniqueidentifier,
+  DisciplineID int,
+  DisciplineName nvarchar,
+  EstimateManHour decimal,
+  FileDirection nvarchar,
+  UserAssignedID int,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (UserAssignedID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (ParentID) REFERENCES TTask (ID)
+);
+CREATE TABLE TTaskApproval (
+  ID INTEGER PRIMARY KEY,
+  TaskID int NOT NULL,
+  FlowState tinyint NOT NULL,
+  FileDirection nvarchar,
+  Comment nvarchar,
+  ExpertUserID int,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (TaskID) REFERENCES TTask (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (ExpertUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TTransmittalDocument (
+  ID INTEGER PRIMARY KEY,
+  TransmittalID int NOT NULL,
+  DocumnetNo nvarchar,
+  DocumentTitle nvarchar,
+  Revision nvarchar,
+  ProjectID uniqueidentifier NOT NULL,
+  DisciplineID int NOT NULL,
+  DisciplineName nvarchar,
+  PurposeOfIssueID int NOT NULL,
+  ParentID int,
+  TaskID int,
+  SheetNo int,
+  PageType tinyint,
+  Description nvarchar,
+  FileDirection nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (PurposeOfIssueID) REFERENCES TPurposeOfIssue (ID),
+  FOREIGN KEY (TransmittalID) REFERENCES TTransmittal (ID),
+  FOREIGN KEY (ParentID) REFERENCES TTransmittalDocument (ID),
+  FOREIGN KEY (TaskID) REFERENCES TTask (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+-- The WBS nodes of each P6 project (P6 PROJWBS), from outside this program.
+CREATE TABLE VWBSProject (
+  ProjectID uniqueidentifier NOT NULL,
+  proj_id int NOT NULL,
+  wbs_short_name nvarchar,
+  parent_wbs_id int,
+  wbs_id int NOT NULL,
+  wbs_name nvarchar,
+  delete_session_id int,
+  PRIMARY KEY (ProjectID, wbs_id)
+);
+CREATE TABLE TTransmittal (
+  ID INTEGER PRIMARY KEY,
+  TransmittalNo nvarchar,
+  TransmittalDate datetime NOT NULL,
+  ProjectID uniqueidentifier NOT NULL,
+  CustomerID uniqueidentifier NOT NULL,
+  Description nvarchar,
+  TransmittalType tinyint NOT NULL,
+  CopiedTransmittalID int,
+  IsArchived bit,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE VIEW VPCTTransmitalDocument AS
+SELECT d.ID, d.TransmittalID, d.DocumnetNo, d.DocumentTitle, d.Revision, d.ProjectID, d.DisciplineID, d.DisciplineName,
+       d.PurposeOfIssueID, t.TransmittalNo, t.TransmittalDate, t.TransmittalType, d.CreationDate,
+       p.Title AS PurposeOfIssueTitle, t.CustomerID, w.Class, w.doc_catg_name
+FROM TTransmittalDocument d
+JOIN TTransmittal t    ON t.ID = d.TransmittalID
+JOIN TPurposeOfIssue p ON p.ID = d.PurposeOfIssueID
+LEFT JOIN (SELECT ProjectID, doc_short_name, MAX(Class) AS Class, MAX(doc_catg_name) AS doc_catg_name
+           FROM VWbsDocument GROUP BY ProjectID, doc_short_name) w
+       ON w.ProjectID = d.ProjectID AND w.doc_short_name = d.DocumnetNo;
+
 -- Attached files (004)
 CREATE TABLE TAttachedFile (
   ID INTEGER PRIMARY KEY,

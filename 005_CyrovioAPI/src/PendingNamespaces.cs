@@ -2,7 +2,8 @@
 // build yet. Each declaration is deleted when the file that holds its types joins the build:
 // Cyrovio.Api.Controllers with src/Controllers/MRPDocumentController.cs (Procurement),
 // Cyrovio.API.Common.Models with src/Common/Models/IDCModel.cs (Idc),
-// Cyrovio.Contract.BusinessLayer with the Contract module.
+// Cyrovio.Contract.BusinessLayer with the Contract module, Cyrovio.Idc.BusinessLayer with the Idc
+// module.
 namespace Cyrovio.Api.Controllers
 {
 }
@@ -12,5 +13,9 @@ namespace Cyrovio.API.Common.Models
 }
 
 namespace Cyrovio.Contract.BusinessLayer
+{
+}
+
+namespace Cyrovio.Idc.BusinessLayer
 {
 }

@@ -69,14 +69,14 @@ namespace Cyrovio.Tests
                            INSERT INTO TPrimaveraDocument (ProjectID, DocumentNo, DocumentName, CreationDate)
                            VALUES (55, 'DOC-1', 'Plot plan', '2024-01-01'), (55, 'DOC-2', 'P&ID', '2024-01-01');");
 
-                Assert.Equal(HttpStatusCode.OK, host.Upload("api/PMDocument/UpdateDocumentWeight/55", "weights.xlsx", Sheet(new XSSFWorkbook(), "DOC-1", 2.5, 3, "A")).StatusCode);
-                Assert.Equal(HttpStatusCode.OK, host.Upload("api/PMDocument/UpdateDocumentWeight/55", "weights.xls", Sheet(new HSSFWorkbook(), "DOC-2", 4, 1.5, "B")).StatusCode);
+                Assert.Equal(HttpStatusCode.OK, host.Upload("api/PMDocument/UpdateDocumentWeight/55", ("weights.xlsx", Sheet(new XSSFWorkbook(), "DOC-1", 2.5, 3, "A"))).StatusCode);
+                Assert.Equal(HttpStatusCode.OK, host.Upload("api/PMDocument/UpdateDocumentWeight/55", ("weights.xls", Sheet(new HSSFWorkbook(), "DOC-2", 4, 1.5, "B"))).StatusCode);
 
                 var documents = host.GetOk("api/PMDocument/AllDocuments/55")["data"];
                 Assert.Equal(new[] { "DOC-1 2.5 3 A REF-P6", "DOC-2 4 1.5 B REF-P6" },
                     documents.Select(d => $"{d["documentNo"]} {d["weight"]} {d["subWeight"]} {d["classDoc"]} {d["project"]}"));
 
-                var refused = host.Upload("api/PMDocument/UpdateDocumentWeight/55", "weights.csv", new byte[] { 1 });
+                var refused = host.Upload("api/PMDocument/UpdateDocumentWeight/55", ("weights.csv", new byte[] { 1 }));
                 Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
                 Assert.Contains("not supported", ProgramHost.Json(refused).ToString());
             }

@@ -73,16 +73,21 @@ namespace Cyrovio.Tests
             Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
         }
 
-        public HttpResponseMessage Upload(string path, string fileName, byte[] content)
+        /// <summary>
+        /// Posts files as a multipart form, as a browser's file upload does.
+        /// </summary>
+        public HttpResponseMessage Upload(string path, params (string name, byte[] content)[] files)
         {
             var form = new MultipartFormDataContent();
-            form.Add(new ByteArrayContent(content), "file", fileName);
+            foreach (var file in files)
+                form.Add(new ByteArrayContent(file.content), "file", file.name);
             return Client.PostAsync(path, form).Result;
         }
 
         public JToken GetOk(string path) => Ok(Get(path));
 
-        public JToken PostOk(string path, object body) => Ok(Post(path, body));
+        public JToken PostOk(string path, object body, params (string name, byte[] content)[] files) =>
+            Ok(files.Length > 0 ? Upload(path, files) : Post(path, body));
 
         private static JToken Ok(HttpResponseMessage response)
         {

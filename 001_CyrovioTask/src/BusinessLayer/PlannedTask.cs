@@ -1,10 +1,8 @@
-using Cyrovio.Common.BusinessLayer.CBV;
 using Cyrovio.Common.BusinessLayer.Enums;
 using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.Common.BusinessLayer.ValidatorAttributes;
 using Cyrovio.Common.DataAccessLayer;
-using Cyrovio.Common.Localization.Resource;
 using Cyrovio.Task.DataAccessLayer;
 using System;
 using System.Collections.Generic;
@@ -20,6 +18,7 @@ namespace Cyrovio.Task.BusinessLayer
     public class PlannedTask : Common.BusinessLayer.DomainEntity<DataAccessLayer.ROSEDBTaskEntities, TTask>
     {
         private List<TaskApproval> approvalStates = null;
+        private Lazy<string> wbsShortNameOfDocument;
         /// <summary>
         /// A null entity is replaced by a new TTask, so this constructor always builds an instance
         /// around some record.
@@ -342,6 +341,29 @@ namespace Cyrovio.Task.BusinessLayer
                         approvalStates.Add(TaskApproval.Make(Context, item));
                 }
                 return approvalStates;
+            }
+        }
+
+        /// <summary>
+        /// WBS short name of the task's document, found through the Primavera views by document
+        /// number; null when the document or its WBS node is missing. Read once per instance.
+        /// </summary>
+        public string wbsShortName
+        {
+            get
+            {
+                if (wbsShortNameOfDocument == null)
+                    wbsShortNameOfDocument = new Lazy<string>(() =>
+                    {
+                        Guid? projectId = Entity.ProjectID;
+                        string documentNo = Entity.Subject;
+                        var document = Context.VWbsDocuments.FirstOrDefault(d => d.ProjectID == projectId && d.doc_short_name == documentNo);
+                        if (document == null)
+                            return null;
+                        return Context.VWBSProjects.Where(w => w.ProjectID == projectId && w.wbs_id == document.wbs_id)
+                            .Select(w => w.wbs_short_name).FirstOrDefault();
+                    });
+                return wbsShortNameOfDocument.Value;
             }
         }
 

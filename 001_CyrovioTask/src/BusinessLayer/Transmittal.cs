@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Cyrovio.Common.BusinessLayer.Exceptions;
-using Cyrovio.Task.BusinessLayer.Task;
 using Cyrovio.Task.DataAccessLayer;
 using Cyrovio.Common.BusinessLayer.ValidatorAttributes;
 using Cyrovio.Common.BusinessLayer.User;

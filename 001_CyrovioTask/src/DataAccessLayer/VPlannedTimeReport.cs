@@ -1,4 +1,3 @@
-using Cyrovio.Common.DataAccessLayerMetadata;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

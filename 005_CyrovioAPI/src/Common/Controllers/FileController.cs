@@ -8,7 +8,6 @@ using System.Web;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.Results;
 using Cyrovio.Api.Common.Models;
 using Cyrovio.AttachFile.BusinessLayer;
