@@ -183,23 +183,22 @@ namespace Cyrovio.Task.BusinessLayer
                         documents[i].pct = pctCondition.PCT;
                     else
                     {
-                        var check = false;
-                        // Each pass overwrites check, so only the last condition decides; earlier
-                        // conditions have no effect on the result.
+                        // Every condition must hold.
+                        var check = true;
                         foreach (var condition in pctCondition.TPCTConditions)
                         {
                             switch ((ConditionFeild)condition.Feild)
                             {
                                 case ConditionFeild.Comment:
-                                    check = documents[i].lastCommentAfterIssue != null &&  documents[i].lastCommentAfterIssue.docStatusTitle == condition.Value;
+                                    check = check && (documents[i].lastCommentAfterIssue != null &&  documents[i].lastCommentAfterIssue.docStatusTitle == condition.Value);
                                     break;
                                 case ConditionFeild.Revision:
                                     // lastTransmittal is non-null here, because a level is only
                                     // found when it exists.
-                                    check = documents[i].lastTransmittal.revision == condition.Value;
+                                    check = check && (documents[i].lastTransmittal.revision == condition.Value);
                                     break;
                                 case ConditionFeild.DocType:
-                                    check = documents[i].docCatgName == condition.Value;
+                                    check = check && (documents[i].docCatgName == condition.Value);
                                     break;
 
                             }
@@ -223,18 +222,17 @@ namespace Cyrovio.Task.BusinessLayer
 
                     //بدست آوردن تاریخ مورد نظر و میزان برنامه ریزی آن
                     var index = doc.docPlanDates.FindLastIndex(x=>x.Date<=currentDate);
-                    var pctLeves = pctConditions.Where(x => x.Class == doc.docClass).ToList();
-                    // The index picks the PCT level in the order the levels were loaded, not
-                    // sorted by PCT. Zero applies before the first plan date or when the class has
-                    // fewer levels than reached dates.
+                    var pctLeves = pctConditions.Where(x => x.Class == doc.docClass).OrderBy(x => x.PCT).ToList();
+                    // The index picks the PCT level by ascending PCT. Zero applies before the first
+                    // plan date or when the class has fewer levels than reached dates.
                     doc.planPct = index < 0 || pctLeves.Count <= index ? 0 : pctLeves[index].PCT ;
 
                 }
 
             }
 
-            // Covers documents that matched no transmittal. Unlike the loop above, levels here are
-            // sorted by PCT ascending, so with levels of 30, 60 and 100 an index of 1 gives 60.
+            // Covers documents that matched no transmittal. As in the loop above, levels are sorted
+            // by PCT ascending, so with levels of 30, 60 and 100 an index of 1 gives 60.
             q.Where(t => t.pct == 0 && t.lastTransmittal == null).ToList().ForEach(t =>
             {
                 var index = t.docPlanDates.FindLastIndex(x => x.Date <= currentDate);
