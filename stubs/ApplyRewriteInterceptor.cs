@@ -41,12 +41,31 @@ namespace Cyrovio.Stubs
                 return count != null && System.Convert.ToInt64(count.Value) == 1;
             }
 
+            /// <summary>
+            /// The one-row APPLY whose rows an expression yields, directly or through operators that
+            /// keep the row type (Filter, Sort, Skip, Limit); null for any other expression.
+            /// </summary>
+            private static DbApplyExpression RowsOfApply(DbExpression expression)
+            {
+                if (IsOneRowApply(expression))
+                    return (DbApplyExpression)expression;
+                if (expression is DbFilterExpression)
+                    return RowsOfApply(((DbFilterExpression)expression).Input.Expression);
+                if (expression is DbSortExpression)
+                    return RowsOfApply(((DbSortExpression)expression).Input.Expression);
+                if (expression is DbSkipExpression)
+                    return RowsOfApply(((DbSkipExpression)expression).Input.Expression);
+                if (expression is DbLimitExpression)
+                    return RowsOfApply(((DbLimitExpression)expression).Argument);
+                return null;
+            }
+
             protected override DbExpressionBinding VisitExpressionBinding(DbExpressionBinding binding)
             {
                 var result = base.VisitExpressionBinding(binding);
-                if (IsOneRowApply(binding.Expression))
-                    rewritten[binding.VariableName] = new KeyValuePair<DbApplyExpression, DbVariableReferenceExpression>(
-                        (DbApplyExpression)binding.Expression, result.Variable);
+                var apply = RowsOfApply(binding.Expression);
+                if (apply != null)
+                    rewritten[binding.VariableName] = new KeyValuePair<DbApplyExpression, DbVariableReferenceExpression>(apply, result.Variable);
                 return result;
             }
 

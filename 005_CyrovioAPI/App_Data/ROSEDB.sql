@@ -323,6 +323,252 @@ LEFT JOIN (SELECT ProjectID, doc_short_name, MAX(Class) AS Class, MAX(doc_catg_n
            FROM VWbsDocument GROUP BY ProjectID, doc_short_name) w
        ON w.ProjectID = d.ProjectID AND w.doc_short_name = d.DocumnetNo;
 
+-- Procurement (002): items, vendors, requisitions (MRP), offers, bid evaluations, approval steps
+CREATE TABLE t000Units (
+  UnitID INTEGER PRIMARY KEY,
+  Unit nvarchar,
+  Abriviation nvarchar,
+  sort int
+);
+CREATE TABLE TApprovalFlow (
+  ID INTEGER PRIMARY KEY,
+  EntityID int NOT NULL,
+  EntityType tinyint NOT NULL,
+  FlowState int NOT NULL,
+  FileDirection nvarchar,
+  Comment nvarchar,
+  ExpertUserID int,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL
+);
+CREATE TABLE TCBE (
+  ID INTEGER PRIMARY KEY,
+  CBENO nvarchar,
+  CBEDate datetime NOT NULL,
+  MRPID int NOT NULL,
+  CBEVersion nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FileName nvarchar,
+  FilePath nvarchar,
+  FileSize int,
+  FOREIGN KEY (MRPID) REFERENCES TMRP (ID)
+);
+CREATE TABLE TCBEPricing (
+  ID INTEGER PRIMARY KEY,
+  CBEID int NOT NULL,
+  MRPVendorID int NOT NULL,
+  BasePrice decimal,
+  CurrencyPrice decimal,
+  CurrencyUnitID int,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (CurrencyUnitID) REFERENCES t000Units (UnitID),
+  FOREIGN KEY (CBEID) REFERENCES TCBE (ID),
+  FOREIGN KEY (MRPVendorID) REFERENCES TMRPVendor (ID)
+);
+CREATE TABLE TMRP (
+  ID INTEGER PRIMARY KEY,
+  ProjectID uniqueidentifier NOT NULL,
+  DeciplineID int NOT NULL,
+  DesciplineName nvarchar,
+  MRDocumentID int NOT NULL,
+  MRPNo nvarchar,
+  Title nvarchar,
+  Description nvarchar,
+  WBSMRNo nvarchar,
+  PlanInquiryStart datetime,
+  PlanInquiryEnd datetime,
+  PlanTBEDate datetime,
+  PlanCBEDate datetime,
+  StatusType int NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int
+);
+CREATE TABLE TMRPDocument (
+  ID INTEGER PRIMARY KEY,
+  DocumentID uniqueidentifier NOT NULL,
+  DocumentTitle nvarchar,
+  MRPID int NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (MRPID) REFERENCES TMRP (ID)
+);
+CREATE TABLE TMRPItem (
+  ID INTEGER PRIMARY KEY,
+  ItemID int NOT NULL,
+  MRPID int NOT NULL,
+  TagNo nvarchar,
+  Quantity decimal,
+  ESTUnitPrice decimal,
+  ESTCurrencyID int,
+  ESTWeight float,
+  NeedCertificate bit NOT NULL,
+  Contigency decimal,
+  Description nvarchar,
+  LastAttachID int,
+  LastAttachedURL nvarchar,
+  Path nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (MRPID) REFERENCES TMRP (ID),
+  FOREIGN KEY (ItemID) REFERENCES TProcurementItem (ID),
+  FOREIGN KEY (ESTCurrencyID) REFERENCES t000Units (UnitID)
+);
+CREATE TABLE TMRPVendor (
+  ID INTEGER PRIMARY KEY,
+  VendorID int NOT NULL,
+  MRPID int NOT NULL,
+  MRPVersion nvarchar,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (MRPID) REFERENCES TMRP (ID),
+  FOREIGN KEY (VendorID) REFERENCES TVendor (ID)
+);
+CREATE TABLE TMRPVendorFlow (
+  ID INTEGER PRIMARY KEY,
+  ParentID int,
+  MRPVendorID int NOT NULL,
+  CorrespondenceType int NOT NULL,
+  Direction bit NOT NULL,
+  VendorFlowStatus int,
+  Subject nvarchar,
+  Description nvarchar,
+  LetterNo nvarchar,
+  LetterDate datetime,
+  DeadLine datetime,
+  FileDirection nvarchar,
+  CurrentState int,
+  EventID int,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (ParentID) REFERENCES TMRPVendorFlow (ID),
+  FOREIGN KEY (MRPVendorID) REFERENCES TMRPVendor (ID)
+);
+CREATE TABLE TProcurementItem (
+  ID INTEGER PRIMARY KEY,
+  Title nvarchar,
+  DeciplineID int NOT NULL,
+  Code nvarchar,
+  DesciplineName nvarchar,
+  UnitOfMeasureID int,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (UnitOfMeasureID) REFERENCES TUnitOfMeasure (ID)
+);
+CREATE TABLE TTBE (
+  ID INTEGER PRIMARY KEY,
+  TBENo nvarchar,
+  TBEDate datetime NOT NULL,
+  MRPID int NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FileName nvarchar,
+  FilePath nvarchar,
+  TBEVersion nvarchar,
+  FileSize int,
+  FOREIGN KEY (MRPID) REFERENCES TMRP (ID)
+);
+CREATE TABLE TTBERanking (
+  ID INTEGER PRIMARY KEY,
+  Ranking nvarchar,
+  TBEID int NOT NULL,
+  IsQualified bit,
+  MRPVendorID int NOT NULL,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (MRPVendorID) REFERENCES TMRPVendor (ID),
+  FOREIGN KEY (TBEID) REFERENCES TTBE (ID)
+);
+CREATE TABLE TUnitOfMeasure (
+  ID INTEGER PRIMARY KEY,
+  Title nvarchar,
+  MeasureType int
+);
+CREATE TABLE TVendor (
+  ID INTEGER PRIMARY KEY,
+  Name nvarchar,
+  VendorManager nvarchar,
+  Address nvarchar,
+  Tel nvarchar,
+  Fax nvarchar,
+  Email nvarchar,
+  ShortName nvarchar,
+  ContactName nvarchar,
+  WebSite nvarchar,
+  Scopes nvarchar,
+  CountryID uniqueidentifier,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int
+);
+CREATE TABLE TVendorItem (
+  ID INTEGER PRIMARY KEY,
+  ItemId int NOT NULL,
+  VendorID int NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  FOREIGN KEY (VendorID) REFERENCES TVendor (ID),
+  FOREIGN KEY (ItemId) REFERENCES TProcurementItem (ID)
+);
+-- Plain tables whose rows come from outside this program: the document register (documents that
+-- are no requisitions), P6 requisition documents and P6 procurement plan milestones.
+CREATE TABLE VNotMRDocument (
+  ID uniqueidentifier NOT NULL,
+  ProjectID uniqueidentifier NOT NULL,
+  DocShortName nvarchar,
+  DocTitle nvarchar,
+  Desipline nvarchar,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE VProcumentPlan (
+  ProjectID uniqueidentifier NOT NULL,
+  PlanProjId int NOT NULL,
+  WbsId int NOT NULL,
+  PlanDueDate datetime,
+  TaskId int NOT NULL,
+  TaskName nvarchar,
+  DocNo nvarchar,
+  RfqDate datetime,
+  DocProjId int NOT NULL,
+  PRIMARY KEY (TaskId, DocNo)
+);
+CREATE TABLE VMRDocument (
+  Id int NOT NULL,
+  MrProjId int,
+  MrShortName nvarchar,
+  MrTitle nvarchar,
+  DisciplineType nvarchar,
+  DisciplineShort nvarchar,
+  DisciplineName nvarchar,
+  DisciplineId int NOT NULL,
+  doc_catg_id int,
+  StartDate datetime,
+  EndDate datetime,
+  PRIMARY KEY (Id)
+);
+
 -- Attached files (004)
 CREATE TABLE TAttachedFile (
   ID INTEGER PRIMARY KEY,
@@ -395,6 +641,10 @@ INSERT INTO TPurposeOfIssue (ID, Title, Description, Type) VALUES
  (12, 'B', 'Approved with comments', 2),
  (13, 'C', 'Revise and resubmit', 2),
  (14, 'D', 'Rejected', 2);
+
+-- Currencies and units of measure: no endpoint creates them.
+INSERT INTO t000Units (UnitID, Unit, Abriviation, sort) VALUES (1, 'Rial', 'IRR', 1), (2, 'US Dollar', 'USD', 2), (3, 'Euro', 'EUR', 3);
+INSERT INTO TUnitOfMeasure (ID, Title, MeasureType) VALUES (1, 'Each', 1), (2, 'Kilogram', 2), (3, 'Metre', 3);
 
 -- Customer types (Enums.CustomerType).
 INSERT INTO TCustomerType (ID, Title, Type) VALUES

@@ -156,9 +156,6 @@ namespace Cyrovio.Procurement.BusinessLayer
                 Entity.CreationDate = DateTime.Now;
             if (Entity.CreationUserID == 0)
                 Entity.CreationUserID = uid;
-
-            Entity.LastModifiedUserID = uid;
-            Entity.LastModifiedDate = DateTime.Now;
         }
     }
 }

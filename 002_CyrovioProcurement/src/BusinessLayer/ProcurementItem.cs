@@ -176,7 +176,7 @@ namespace Cyrovio.Procurement.BusinessLayer
             // an arbitrary one.
             if (ID > 0)
                 return base.FillFromContext();
-            else if (this.Description != "")
+            else if (!string.IsNullOrEmpty(this.Description))
             {
                 TProcurementItem TProcurementItem = base.Context.TProcurementItems.FirstOrDefault(a => a.Description == this.Description);
                 if (TProcurementItem == null) return false;
@@ -192,7 +192,7 @@ namespace Cyrovio.Procurement.BusinessLayer
             // CreationDate is only set while it still holds DateTime.MinValue, so an existing
             // creation date is kept on later saves.
             if (base.Entity.CreationDate == DateTime.MinValue) base.Entity.CreationDate = DateTime.Now;
-            int creatorId = User.UserManager.GetCurrentUser().ID;
+            int creatorId = Cyrovio.Common.BusinessLayer.User.UserManager.GetCurrentUser().ID;
             if (base.Entity.CreationDate == DateTime.MinValue) base.Entity.CreationDate = DateTime.Now;
             // CreationUserID is only filled when 0, so the original creator is kept; the
             // last-modified fields are overwritten on every save.

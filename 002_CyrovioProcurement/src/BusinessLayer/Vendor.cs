@@ -138,7 +138,7 @@ namespace Cyrovio.Procurement.BusinessLayer
             base.Commit(ref errors);
             // Audit fields follow the same rule as on items: creation values are set once, and the
             // last-modified user and date are set on each save.
-            int creatorId = User.UserManager.GetCurrentUser().ID;
+            int creatorId = Cyrovio.Common.BusinessLayer.User.UserManager.GetCurrentUser().ID;
             if (Entity.CreationDate == DateTime.MinValue) Entity.CreationDate = DateTime.Now;
             if (Entity.CreationUserID == 0) Entity.CreationUserID = creatorId;
             Entity.LastModifiedUserID = creatorId;

@@ -1,18 +1,11 @@
 using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.DataAccessLayer;
-using Cyrovio.Common.DatabaseAccess;
-using Cyrovio.Common.DatabaseAccess.Extensions;
-using Cyrovio.Common.Logic.Extensions;
-using Cyrovio.Common.Resources;
 using Cyrovio.Procurement.DataAccessLayer;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Transactions;
-using Cyrovio.Common.BusinessLayer.Validation;
-using Cyrovio.Common.Logic.SelectionHandlers;
-using Cyrovio.Common.Resources.Layout;
 using Cyrovio.Common.BusinessLayer.ValidatorAttributes;
 using Cyrovio.Common.BusinessLayer.User;
 

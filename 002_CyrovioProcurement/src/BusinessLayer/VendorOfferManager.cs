@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyrovio.Common.BusinessLayer;
+using Cyrovio.Common.BusinessLayer.Enums;
 using Cyrovio.Common.BusinessLayer.SecurityManagement;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.Common.DataAccessLayer;
@@ -144,8 +145,18 @@ namespace Cyrovio.Procurement.BusinessLayer
 				actOffer2 = g.Count() > 4 ? (DateTime?)g.OrderBy(x => x.CreationDate).ToList()[4].CreationDate : null,
 				actTc2 = g.Count() > 5 ? (DateTime?)g.OrderBy(x => x.CreationDate).ToList()[5].CreationDate : null,
 			}).ToList();
-			// Only the per-vendor actual dates are returned; the planned dates computed above are
-			// not merged in.
+			// Each vendor row takes the planned dates of its requisition's document.
+			foreach (var vendor in vendors)
+			{
+				var plan = mprDocumnets.FirstOrDefault(p => p.docNo == vendor.docNo);
+				if (plan == null)
+					continue;
+				vendor.rfq = plan.rfq;
+				vendor.planTc0 = plan.planTc0;
+				vendor.planTc1 = plan.planTc1;
+				vendor.planTc2 = plan.planTc2;
+				vendor.planTBE = plan.planTBE;
+			}
 			return vendors;
 		}
 	}
