@@ -323,6 +323,149 @@ LEFT JOIN (SELECT ProjectID, doc_short_name, MAX(Class) AS Class, MAX(doc_catg_n
            FROM VWbsDocument GROUP BY ProjectID, doc_short_name) w
        ON w.ProjectID = d.ProjectID AND w.doc_short_name = d.DocumnetNo;
 
+-- Time attendance (003): activities, timesheets and their states, fiscal years, discipline resources
+-- (t100SecurityUsers, t100SecutityUserType, t400ProjectsWBSManagement and TTask are created above).
+CREATE TABLE TFiscalYear (
+  ID int NOT NULL,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE TActivity (
+  ID INTEGER PRIMARY KEY,
+  Title nvarchar,
+  Code nvarchar,
+  ParentID int,
+  ActivityType tinyint NOT NULL,
+  IsMain bit NOT NULL,
+  IsProjectize bit NOT NULL,
+  NoneProjectize bit NOT NULL,
+  IsForFeasibility bit NOT NULL,
+  IsForTender bit NOT NULL,
+  IsForProcurement bit NOT NULL,
+  IsForCunstruction bit NOT NULL,
+  Description nvarchar,
+  FOREIGN KEY (ParentID) REFERENCES TActivity (ID)
+);
+CREATE TABLE TSectionActivity (
+  ID INTEGER PRIMARY KEY,
+  ActivityID int NOT NULL,
+  OrganisationRoleID int NOT NULL,
+  FOREIGN KEY (ActivityID) REFERENCES TActivity (ID),
+  FOREIGN KEY (OrganisationRoleID) REFERENCES t100SecutityUserType (UserTypeID)
+);
+CREATE TABLE TTimeSheet (
+  ID INTEGER PRIMARY KEY,
+  Title nvarchar,
+  StartDate datetime NOT NULL,
+  EndDate datetime NOT NULL,
+  EventType tinyint NOT NULL,
+  ActivityID int,
+  TaskID int,
+  CurrentStatus tinyint NOT NULL,
+  ProjectID uniqueidentifier,
+  OrganizationRoleID int NOT NULL,
+  IsAllDay bit,
+  Description nvarchar,
+  DailyVacationType tinyint,
+  TransportType tinyint,
+  LocationID int,
+  CompanyID int,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FiscalYearID int NOT NULL,
+  FOREIGN KEY (ActivityID) REFERENCES TActivity (ID),
+  FOREIGN KEY (FiscalYearID) REFERENCES TFiscalYear (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (OrganizationRoleID) REFERENCES t100SecutityUserType (UserTypeID)
+);
+CREATE TABLE TTimeSheetState (
+  ID INTEGER PRIMARY KEY,
+  TimeSheetID int NOT NULL,
+  Status tinyint NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  Description nvarchar,
+  FOREIGN KEY (TimeSheetID) REFERENCES TTimeSheet (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TDisciplineResource (
+  ID INTEGER PRIMARY KEY,
+  DisciplineID int NOT NULL,
+  StartDate datetime,
+  EndDate datetime,
+  AvailableResources decimal,
+  FOREIGN KEY (DisciplineID) REFERENCES t100SecutityUserType (UserTypeID)
+);
+-- One row per timesheet entry, with the names the lists and reports show; entries without a project stay.
+CREATE VIEW VTimesheet AS
+SELECT t.ID, t.Title, t.StartDate, t.EndDate, t.EventType, t.ActivityID, t.TaskID, t.CurrentStatus, t.ProjectID,
+       t.OrganizationRoleID, t.IsAllDay, t.Description, t.CreationUserID, t.CreationDate, t.LastModifiedDate,
+       t.LastModifiedUserID, t.DailyVacationType, t.TransportType,
+       pr.ProjectName,
+       k.Subject, k.Revision,
+       a.Title AS DetailActivity,
+       COALESCE(pa.Title, a.Title) AS Activity,
+       ut.UserTypeName,
+       dep.UserTypeName AS Department,
+       o.PersonelCode, o.LastName AS OwnerLastName, o.FirstName AS OwnerFirstName,
+       o.PersianLastName AS OwnerPersianLastName, o.PersianFirstName AS OwnerPersianFirstName,
+       m.LastName AS ModifiedLastName, m.FirstName AS ModifiedFirstName,
+       m.PersianLastName AS ModifiedPersianLastName, m.PersianFirstName AS ModifiedPersianFirstName
+FROM TTimeSheet t
+LEFT JOIN t400ProjectsWBSManagement pr ON pr.ProjectID = t.ProjectID
+LEFT JOIN TTask k                  ON k.ID = t.TaskID
+LEFT JOIN TActivity a              ON a.ID = t.ActivityID
+LEFT JOIN TActivity pa             ON pa.ID = a.ParentID
+LEFT JOIN t100SecutityUserType ut  ON ut.UserTypeID = t.OrganizationRoleID
+LEFT JOIN t100SecutityUserType dep ON dep.UserTypeID = ut.Parent
+LEFT JOIN t100SecurityUsers o      ON o.UserID = t.CreationUserID
+LEFT JOIN t100SecurityUsers m      ON m.UserID = t.LastModifiedUserID;
+-- Planned man-hours per planned task (TaskType 2) with its dates and discipline.
+CREATE VIEW VActualPlannedTimeReport AS
+SELECT k.ID, k.Subject AS DocNo, pr.ProjectName, k.ProjectID, pr.ProjectP3ID, k.EstimateManHour AS PlanManHour,
+       k.StartDate, k.DueDate AS EndDate, julianday(k.DueDate) - julianday(k.StartDate) AS Duration, k.DisciplineName AS Discipline
+FROM TTask k JOIN t400ProjectsWBSManagement pr ON pr.ProjectID = k.ProjectID
+WHERE k.TaskType = 2 AND k.StartDate IS NOT NULL AND k.DueDate IS NOT NULL AND k.EstimateManHour IS NOT NULL;
+-- One row per timesheet entry: the main activity (the parent, or the entry's own when it has none) and the detail,
+-- the task, the event type and status by name (Enums.EventType, Enums.TimesheetStatus), owner, project and section.
+CREATE VIEW v007GetAllTimeSheets AS
+SELECT t.ID AS TimeSheetID, t.StartDate AS StartTask, t.EndDate AS EndTask,
+       COALESCE(pa.ID, a.ID, 0) AS ActivityID, COALESCE(pa.Title, a.Title) AS Activity, COALESCE(pa.Code, a.Code) AS ActivityCode,
+       CASE WHEN pa.ID IS NOT NULL THEN a.Title END AS Detail, CASE WHEN pa.ID IS NOT NULL THEN a.ID END AS DetailID,
+       k.Subject AS DocNo, k.DocumentTitle AS TaskSubject, t.TaskID,
+       CASE t.EventType WHEN 1 THEN 'Activity' WHEN 2 THEN 'Task' WHEN 3 THEN 'DailyVacation' WHEN 4 THEN 'HourlyRecruitment'
+            WHEN 5 THEN 'Overtime' WHEN 6 THEN 'Mission' WHEN 7 THEN 'Ez_mission' WHEN 8 THEN 'Session_Exeption' END AS Type,
+       t.EventType AS TypeID,
+       t.CreationDate AS DateIn, t.CreationUserID AS UserID, COALESCE(t.LastModifiedDate, t.CreationDate) AS DateUpDate,
+       t.ProjectID, pr.ProjectName AS Project,
+       dep.UserTypeName AS Department, ut.Parent AS DepartmentID, t.OrganizationRoleID AS SectionID, ut.UserTypeName AS Section,
+       t.Description, COALESCE(t.LocationID, 0) AS LocationID, NULL AS Location,
+       o.FirstName, o.LastName, o.FirstName || ' ' || o.LastName AS UserDisplayName,
+       CASE t.CurrentStatus WHEN 1 THEN 'Sent' WHEN 2 THEN 'NotConfirmed' WHEN 3 THEN 'Document' WHEN 4 THEN 'Approved'
+            WHEN 5 THEN 'Editing' WHEN 6 THEN 'Rejected' WHEN 7 THEN 'OwnerDetectCCOReject' WHEN 8 THEN 'Confirmed'
+            WHEN 9 THEN 'Closed' WHEN 10 THEN 'PRJ_Reject' WHEN 11 THEN 'PRJ_PsSubmit' WHEN 12 THEN 'ACS_Submit'
+            WHEN 13 THEN 'DEP_Submit' WHEN 14 THEN 'DieCreated' END AS Status,
+       t.CurrentStatus AS StatusID,
+       NULL AS EstimationTypeID, NULL AS EstimationType,
+       pr.IsTender, pr.IsFeasibility,
+       t.CompanyID, NULL AS Company,
+       o.PersonelCode
+FROM TTimeSheet t
+LEFT JOIN t400ProjectsWBSManagement pr ON pr.ProjectID = t.ProjectID
+LEFT JOIN TTask k                  ON k.ID = t.TaskID
+LEFT JOIN TActivity a              ON a.ID = t.ActivityID
+LEFT JOIN TActivity pa             ON pa.ID = a.ParentID
+LEFT JOIN t100SecutityUserType ut  ON ut.UserTypeID = t.OrganizationRoleID
+LEFT JOIN t100SecutityUserType dep ON dep.UserTypeID = ut.Parent
+LEFT JOIN t100SecurityUsers o      ON o.UserID = t.CreationUserID;
+
+-- Fiscal years: Persian calendar years (TTimeSheet.FiscalYearID = PersianCalendar.GetYear(StartDate)).
+INSERT INTO TFiscalYear (ID) VALUES
+ (1395), (1396), (1397), (1398), (1399), (1400), (1401), (1402),
+ (1403), (1404), (1405), (1406), (1407), (1408), (1409), (1410);
+
 -- Procurement (002): items, vendors, requisitions (MRP), offers, bid evaluations, approval steps
 CREATE TABLE t000Units (
   UnitID INTEGER PRIMARY KEY,

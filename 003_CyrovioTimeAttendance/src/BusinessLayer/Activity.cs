@@ -1,4 +1,3 @@
-using Cyrovio.Common.Utility;
 using Cyrovio.TimeAttendance.DataAccessLayer;
 using System.Collections.Generic;
 using System.Linq;

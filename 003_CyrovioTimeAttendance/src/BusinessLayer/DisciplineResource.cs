@@ -1,4 +1,3 @@
-using Cyrovio.Common.Utility;
 using Cyrovio.TimeAttendance.DataAccessLayer;
 using System;
 using System.Collections.Generic;

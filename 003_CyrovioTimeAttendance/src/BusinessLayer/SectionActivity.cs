@@ -1,7 +1,6 @@
 using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Enums;
 using Cyrovio.Common.BusinessLayer.Exceptions;
-using Cyrovio.Common.Core.Enums;
 using Cyrovio.TimeAttendance.DataAccessLayer;
 
 namespace Cyrovio.TimeAttendance.BusinessLayer

@@ -2,7 +2,6 @@ using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Enums;
 using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.BusinessLayer.User;
-using Cyrovio.Common.Core.Enums;
 using Cyrovio.TimeAttendance.DataAccessLayer;
 using System;
 using System.Collections.Generic;

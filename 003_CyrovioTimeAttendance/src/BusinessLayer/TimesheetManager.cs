@@ -148,7 +148,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             // Guid.Empty is treated like no project, so the caller can pass either to mean
             // "unset".
             Guid? prjId = projectId == null || (projectId != null && projectId.Value == Guid.Empty) ? null : projectId;
-            return (from a in (from p in Context.VTimesheets.Where(a => a.CreationUserID == userId && a.StartDate >= start && a.EndDate < end && (!projectId.HasValue || a.ProjectID == prjId)) orderby p.ID descending select p).ToList()
+            return (from a in (from p in Context.VTimesheets.Where(a => a.CreationUserID == userId && a.StartDate >= start && a.EndDate < end && (!prjId.HasValue || a.ProjectID == prjId)) orderby p.ID descending select p).ToList()
                     select TimesheetReport.Make(Context, a)).ToList();
         }
 

@@ -1,6 +1,5 @@
 using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Enums;
-using Cyrovio.Common.Tools.Utility;
 using Cyrovio.TimeAttendance.DataAccessLayer;
 using System;
 using System.Collections.Generic;
@@ -21,14 +20,13 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
         /// </summary>
         public List<TimesheetReport> TimeSheetReport(List<Byte> eventTypes, Guid? projectId, int userId, DateTime start, DateTime end)
         {
-            // An empty Guid is treated as no project. The HasValue test below still reads
-            // projectId, so with an empty Guid only entries whose ProjectID is null match.
+            // An empty Guid is treated as no project.
             var prjId = projectId == Guid.Empty ? null : projectId;
             // An entry matches if it lies wholly inside the range or if start or end falls
             // strictly inside it. The filter runs in the database; the ordering and the Make
             // mapping run in memory after ToList.
             return (from a in Context.VTimesheets.Where(x => (eventTypes.Count == 0 || eventTypes.Contains(x.EventType))
-                                                                 && (!projectId.HasValue || x.ProjectID == prjId)
+                                                                 && (!prjId.HasValue || x.ProjectID == prjId)
                                                                  && x.CreationUserID == userId
                                                                  && ((x.StartDate >= start && x.EndDate < end) || (start > x.StartDate && start < x.EndDate) || (end > x.StartDate && end < x.EndDate))).ToList().OrderByDescending(x => x.StartDate)
                     select TimesheetReport.Make(Context, a)).ToList();
@@ -154,15 +152,15 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             // Example: on 15 March 2024, start is 1 March 2024 and end is 28 February 2025.
             DateTime end = new DateTime(DateTime.Now.Date.AddMonths(11).Year, DateTime.Now.Date.AddMonths(11).Month, DateTime.DaysInMonth(DateTime.Now.Date.AddMonths(11).Year, DateTime.Now.Date.AddMonths(11).Month));
 
-            // A plan is picked if its start or its end falls within the window. The third
-            // condition repeats the first.
+            // A plan is picked if its start or its end falls within the window, or if it spans
+            // the whole window.
             List<VActualPlannedTimeReport> planned = (from before in Context.VActualPlannedTimeReports
                                                       where (before.EndDate >= start.Date
                                                             && before.EndDate <= end.Date)
                                                             || (before.StartDate >= start.Date
                                                             && before.StartDate <= end.Date)
-                                                            || (before.EndDate >= start.Date
-                                                            && before.EndDate <= end.Date)
+                                                            || (before.StartDate < start.Date
+                                                            && before.EndDate > end.Date)
                                                       select before).ToList();
 
             List<DateMonthDay> monthList = GetMonthDate(start, end);
@@ -278,64 +276,16 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
         private List<DateMonthDay> getDateMonthDays(DateTime start, DateTime end)
         {
             List<DateMonthDay> result = new List<DateMonthDay>();
-            if (start.Month == end.Month)
+            // Walks the months from start's to end's one at a time, each with its own year.
+            for (DateTime month = new DateTime(start.Year, start.Month, 1); month <= end; month = month.AddMonths(1))
             {
-                var dateListCommon = new DateMonthDay();
-                dateListCommon.Month = start.Month;
-                dateListCommon.year = start.Year;
-                // When both dates share a month number, the period is treated as lying within a
-                // single month.
-                dateListCommon.MonthDay = (int)(end - start).TotalDays + 1;
-                result.Add(dateListCommon);
-            }
-            else
-            {
-                var firstEndMonth = DateTime.MinValue;
-                var secoundLastMonth = DateTime.MinValue;
-
-                if (start.Month > end.Month)
-                {
-                    secoundLastMonth = end;
-                    end = new DateTime(start.Year, 12, DateTime.DaysInMonth(start.Year, 12));
-                    firstEndMonth = new DateTime(start.AddMonths(11).Year, 1, DateTime.DaysInMonth(start.Year, 1));
-                }
-
-                for (int i = start.Month; i <= end.Month; i++)
-                {
-                    var dateList = new DateMonthDay();
-                    dateList.Month = i;
-                    dateList.year = start.Year;
-
-                    if (i == start.Month)
-                        dateList.MonthDay = DateTime.DaysInMonth(start.Year, start.Month) - start.Day + 1;
-                    else if (i == end.Month)
-                        dateList.MonthDay = end.Day;
-                    else
-                        dateList.MonthDay = (dateList.MonthDay) = DateTime.DaysInMonth(start.Year, i);
-
-                    result.Add(dateList);
-                }
-
-                // When the period does not wrap into a new year, firstEndMonth is MinValue with
-                // month 1 and secoundLastMonth also has month 1, so this loop runs once more with
-                // year 1.
-                for (int i = firstEndMonth.Month; i <= secoundLastMonth.Month; i++)
-                {
-                    var dateList = new DateMonthDay();
-                    dateList.Month = i;
-                    dateList.year = firstEndMonth.Year;
-
-                    if (i == start.Month)
-                        dateList.MonthDay = DateTime.DaysInMonth(firstEndMonth.Year, firstEndMonth.Month) - firstEndMonth.Day + 1;
-                    else if (i == secoundLastMonth.Month)
-                        dateList.MonthDay = secoundLastMonth.Day;
-                    else
-                        dateList.MonthDay = (dateList.MonthDay) = DateTime.DaysInMonth(firstEndMonth.Year, i);
-
-                    result.Add(dateList);
-
-                }
-
+                var dateList = new DateMonthDay();
+                dateList.Month = month.Month;
+                dateList.year = month.Year;
+                DateTime first = month < start ? start : month;
+                DateTime last = month.AddMonths(1).AddDays(-1) > end ? end : month.AddMonths(1).AddDays(-1);
+                dateList.MonthDay = (int)(last - first).TotalDays + 1;
+                result.Add(dateList);
             }
             return result;
         }

@@ -22,7 +22,7 @@ namespace Cyrovio.API.TimeSheet.Models
 
             var tsm = new TimesheetManager();
 
-            TimeAttendance.BusinessLayer.TimeSheet timesheet = tsm.MakeTimeSheetInstance();
+            Cyrovio.TimeAttendance.BusinessLayer.TimeSheet timesheet = tsm.MakeTimeSheetInstance();
 
             timesheet.ID = eventId;
             timesheet.FillFromContext();
@@ -199,7 +199,7 @@ namespace Cyrovio.API.TimeSheet.Models
         /// <summary>
         /// One message is sent per recipient, so an empty list sends nothing.
         /// </summary>
-        static void SendEmail(List<User> users, TimeAttendance.BusinessLayer.TimeSheet time, string subject)
+        static void SendEmail(List<User> users, Cyrovio.TimeAttendance.BusinessLayer.TimeSheet time, string subject)
         {
             var deliver = new SmtpMessageDelivery(true, 5000);
             foreach (var user in users)
@@ -213,7 +213,7 @@ namespace Cyrovio.API.TimeSheet.Models
             }
         }
 
-        static void SendRejectEmail(List<User> users, TimeAttendance.BusinessLayer.TimeSheet time, string subject)
+        static void SendRejectEmail(List<User> users, Cyrovio.TimeAttendance.BusinessLayer.TimeSheet time, string subject)
         {
             var deliver = new SmtpMessageDelivery(true, 5000);
             foreach (var user in users)
@@ -231,7 +231,7 @@ namespace Cyrovio.API.TimeSheet.Models
         /// The approve position string is computed but not used in this body; the link goes to the
         /// general confirmation list.
         /// </summary>
-        private static string MakeMessageBody(User user, TimeAttendance.BusinessLayer.TimeSheet time)
+        private static string MakeMessageBody(User user, Cyrovio.TimeAttendance.BusinessLayer.TimeSheet time)
         {
             StringBuilder body = new StringBuilder();
             string position = time.ApprovePosition != null ? ((byte)time.ApprovePosition).ToString() : "null";
@@ -253,7 +253,7 @@ namespace Cyrovio.API.TimeSheet.Models
             return body.ToString();
         }
 
-        private static string MakeRejectMessageBody(User user, TimeAttendance.BusinessLayer.TimeSheet time)
+        private static string MakeRejectMessageBody(User user, Cyrovio.TimeAttendance.BusinessLayer.TimeSheet time)
         {
             StringBuilder body = new StringBuilder();
             string position = time.ApprovePosition != null ? ((byte)time.ApprovePosition).ToString() : "null";

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace Cyrovio.API.TimeSheet.Models
 {
-    public class EventModel : BaseModel<TimeAttendance.BusinessLayer.TimeSheet>
+    public class EventModel : BaseModel<Cyrovio.TimeAttendance.BusinessLayer.TimeSheet>
     {
         public EventModel()
         {
@@ -20,7 +20,7 @@ namespace Cyrovio.API.TimeSheet.Models
         /// <summary>
         /// eventStates is set before filling, so it is never null even if the entity has no states.
         /// </summary>
-        public EventModel(TimeAttendance.BusinessLayer.TimeSheet t)
+        public EventModel(Cyrovio.TimeAttendance.BusinessLayer.TimeSheet t)
         {
             eventStates = new List<EventApprovalModel>();
             FillFromDomainEntity(t);
@@ -63,9 +63,9 @@ namespace Cyrovio.API.TimeSheet.Models
 
         public override void FillFromDomainEntity()
         {
-            var mger = new TimeAttendance.BusinessLayer.TimesheetManager();
+            var mger = new Cyrovio.TimeAttendance.BusinessLayer.TimesheetManager();
 
-            TimeAttendance.BusinessLayer.TimeSheet entity = mger.MakeTimeSheetInstance();
+            Cyrovio.TimeAttendance.BusinessLayer.TimeSheet entity = mger.MakeTimeSheetInstance();
 
             entity.ID = id;
             // Mapping only happens when the entity with this id loads; otherwise the model keeps
@@ -74,7 +74,7 @@ namespace Cyrovio.API.TimeSheet.Models
                 FillFromDomainEntity(entity);
         }
 
-        public override void FillFromDomainEntity(TimeAttendance.BusinessLayer.TimeSheet entity)
+        public override void FillFromDomainEntity(Cyrovio.TimeAttendance.BusinessLayer.TimeSheet entity)
         {
             base.FillFromDomainEntity(entity);
 
@@ -169,7 +169,7 @@ namespace Cyrovio.API.TimeSheet.Models
 
         public override void FillFromDomainEntity()
         {
-            var mger = new TimeAttendance.BusinessLayer.TimesheetManager();
+            var mger = new Cyrovio.TimeAttendance.BusinessLayer.TimesheetManager();
 
             TimeSheetState entity = mger.MakeTimeSheetStateInstance();
 
@@ -197,7 +197,7 @@ namespace Cyrovio.API.TimeSheet.Models
         {
             // Reloads the existing state by id first, then overwrites only the description,
             // timesheet ID and status from the model.
-            var mger = new TimeAttendance.BusinessLayer.TimesheetManager();
+            var mger = new Cyrovio.TimeAttendance.BusinessLayer.TimesheetManager();
 
             TimeSheetState entity = mger.MakeTimeSheetStateInstance();
 

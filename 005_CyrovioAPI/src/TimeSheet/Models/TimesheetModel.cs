@@ -7,7 +7,6 @@ using Cyrovio.Common.BusinessLayer.Enums;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.TimeAttendance.BusinessLayer;
 using Cyrovio.TimeAttendance.DataAccessLayer;
-using Cyrovio.TimeSheet.BusinessLayer;
 
 namespace Cyrovio.API.TimeSheet.Models
 {
