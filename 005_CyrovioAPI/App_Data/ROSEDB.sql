@@ -712,6 +712,46 @@ CREATE TABLE VMRDocument (
   PRIMARY KEY (Id)
 );
 
+-- Inter-discipline checks (008): an IDC and its distributions to disciplines
+CREATE TABLE TIDC (
+  ID INTEGER PRIMARY KEY,
+  EntityID int NOT NULL,
+  EntityType tinyint NOT NULL,
+  ProjectID uniqueidentifier NOT NULL,
+  DesciplineID int NOT NULL,
+  Description nvarchar,
+  FileDirection nvarchar,
+  Status tinyint NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (DesciplineID) REFERENCES t100SecutityUserType (UserTypeID)
+);
+CREATE TABLE TIDCDistribution (
+  ID INTEGER PRIMARY KEY,
+  IDCID int NOT NULL,
+  DesciplineID int NOT NULL,
+  ResponseStatus tinyint NOT NULL,
+  DueDate datetime,
+  Comment nvarchar,
+  ReplyComment nvarchar,
+  FileName nvarchar,
+  FilePath nvarchar,
+  IsCompleted bit NOT NULL,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (IDCID) REFERENCES TIDC (ID) ON DELETE CASCADE,
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (DesciplineID) REFERENCES t100SecutityUserType (UserTypeID)
+);
+CREATE INDEX IX_TIDC_EntityType_EntityID ON TIDC (EntityType, EntityID);
+CREATE INDEX IX_TIDC_ProjectID ON TIDC (ProjectID);
+
 -- Attached files (004)
 CREATE TABLE TAttachedFile (
   ID INTEGER PRIMARY KEY,

@@ -2,8 +2,7 @@
 // build yet. Each declaration is deleted when the file that holds its types joins the build:
 // Cyrovio.Api.Controllers with src/Controllers/MRPDocumentController.cs (Procurement),
 // Cyrovio.API.Common.Models with src/Common/Models/IDCModel.cs (Idc),
-// Cyrovio.Contract.BusinessLayer with the Contract module, Cyrovio.Idc.BusinessLayer with the Idc
-// module.
+// Cyrovio.Contract.BusinessLayer with the Contract module.
 namespace Cyrovio.Api.Controllers
 {
 }
@@ -13,9 +12,5 @@ namespace Cyrovio.API.Common.Models
 }
 
 namespace Cyrovio.Contract.BusinessLayer
-{
-}
-
-namespace Cyrovio.Idc.BusinessLayer
 {
 }
