@@ -712,6 +712,157 @@ CREATE TABLE VMRDocument (
   PRIMARY KEY (Id)
 );
 
+-- Contracts (006): contracts of invited vendors, their items, guaranties, payment terms, VPIS and
+-- vendor transmittals with their documents
+-- Contract (006): contracts, items, guaranties, payment terms, VPIS, vendor transmittals and their documents.
+-- Goes after the procurement tables (TMRP, TMRPVendor, TMRPItem, TVendor, TProcurementItem, t000Units, TApprovalFlow).
+CREATE TABLE TContract (
+  ID INTEGER PRIMARY KEY,
+  MRPVendorID int NOT NULL,
+  ProjectID uniqueidentifier,
+  PONo nvarchar,
+  PODate datetime NOT NULL,
+  Subject nvarchar,
+  EffectivenessDate datetime,
+  CancelationDate datetime,
+  InstallationDate datetime,
+  KOMDate datetime,
+  DeliveryDate datetime,
+  Duration float,
+  DurationUnit int,
+  TermsOfEffectivness int,
+  BasePrice decimal,
+  CurrencyPrice decimal,
+  ExchangeRate decimal,
+  ItemsBasePrice decimal,
+  ItemCurrencyPrice decimal,
+  CurrencyUnitID int,
+  TermsOfDelivery nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (CurrencyUnitID) REFERENCES t000Units (UnitID),
+  FOREIGN KEY (MRPVendorID) REFERENCES TMRPVendor (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TContractItem (
+  ID INTEGER PRIMARY KEY,
+  ContractID int NOT NULL,
+  MRPItemID int NOT NULL,
+  TagNo nvarchar,
+  Quantity decimal NOT NULL,
+  BasePrice decimal,
+  CurrencyPrice decimal,
+  ExchangeRate decimal,
+  CurrencyUnitID int,
+  InstallationDate datetime,
+  TermOfDelivery nvarchar,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (ContractID) REFERENCES TContract (ID),
+  FOREIGN KEY (CurrencyUnitID) REFERENCES t000Units (UnitID),
+  FOREIGN KEY (MRPItemID) REFERENCES TMRPItem (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TContractItemGuaranty (
+  ID INTEGER PRIMARY KEY,
+  ContractItemID int NOT NULL,
+  GuarantyType nvarchar,
+  StartDate datetime,
+  EndDate datetime,
+  IsAPG bit NOT NULL,
+  IsPG bit NOT NULL,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (ContractItemID) REFERENCES TContractItem (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TContractTermOfPayment (
+  ID INTEGER PRIMARY KEY,
+  ContractID int NOT NULL,
+  PaymentType int NOT NULL,
+  Percent decimal,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (ContractID) REFERENCES TContract (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TVPIS (
+  ID INTEGER PRIMARY KEY,
+  ContractID int NOT NULL,
+  DocumentNo nvarchar,
+  Description nvarchar,
+  Classification nvarchar,
+  PlanDate datetime,
+  DesciplineID int NOT NULL,
+  DesciplineName nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (ContractID) REFERENCES TContract (ID),
+  FOREIGN KEY (DesciplineID) REFERENCES t100SecutityUserType (UserTypeID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TVendorTransmittal (
+  ID INTEGER PRIMARY KEY,
+  ContractID int NOT NULL,
+  ProjectID uniqueidentifier NOT NULL,
+  TransmittalNo nvarchar,
+  TransmittalDate datetime NOT NULL,
+  TransmittalType tinyint NOT NULL,
+  Description nvarchar,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (ContractID) REFERENCES TContract (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE TABLE TVendorTransmittalDocument (
+  ID INTEGER PRIMARY KEY,
+  VendorTransmittalID int NOT NULL,
+  VPISID int NOT NULL,
+  PurposeOfIssueID int NOT NULL,
+  Revision nvarchar,
+  SheetNo int,
+  Description nvarchar,
+  Deadline datetime,
+  FileDirection nvarchar,
+  CurrentState int,
+  CreationUserID int NOT NULL,
+  CreationDate datetime NOT NULL,
+  LastModifiedDate datetime,
+  LastModifiedUserID int,
+  FOREIGN KEY (VendorTransmittalID) REFERENCES TVendorTransmittal (ID),
+  FOREIGN KEY (VPISID) REFERENCES TVPIS (ID),
+  FOREIGN KEY (PurposeOfIssueID) REFERENCES TPurposeOfIssue (ID),
+  FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
+  FOREIGN KEY (LastModifiedUserID) REFERENCES t100SecurityUsers (UserID)
+);
+CREATE VIEW VMRPVendor AS
+SELECT mv.ID, mv.MRPID, m.MRPNo, m.ProjectID, m.DeciplineID, m.DesciplineName, mv.VendorID, v.Name AS VendorName
+FROM TMRPVendor mv JOIN TMRP m ON m.ID = mv.MRPID JOIN TVendor v ON v.ID = mv.VendorID;
+CREATE VIEW VMRPItem AS
+SELECT mi.ID, mi.MRPID, mi.ItemID, p.Title AS ItemTitle, mi.TagNo
+FROM TMRPItem mi JOIN TProcurementItem p ON p.ID = mi.ItemID;
+
 -- Inter-discipline checks (008): an IDC and its distributions to disciplines
 CREATE TABLE TIDC (
   ID INTEGER PRIMARY KEY,

@@ -37,9 +37,9 @@ namespace Cyrovio.API.Common.Controllers
         {
             var errors = new List<ServerError>();
             var idcEntity = idc.MakeFilledDomainEntity();
-            if (idcEntity.Save(out errors))
+            if (idcEntity.Save(ref errors))
             {
-                if (idc.saveAttachFiles(out errors, idcEntity.ID))
+                if (idc.saveAttachFiles(ref errors, idcEntity.ID))
                 {
                     var email = new IdcEmail();
                     email.SendEmail(idcEntity);
@@ -83,7 +83,7 @@ namespace Cyrovio.API.Common.Controllers
             idcEntity.ID = model.id;
             idcEntity.FillFromContext();
             idcEntity.Status = IDCStatus.ReplyCompleted;
-            if (idcEntity.Save(out errors))
+            if (idcEntity.Save(ref errors))
             {
                 return ResponseMessage(Request.CreateResponse<int>(idcEntity.ID));
             }

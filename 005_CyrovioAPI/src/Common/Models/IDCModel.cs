@@ -1,5 +1,4 @@
 using Cyrovio.Common.BusinessLayer;
-using Cyrovio.Data;
 using Cyrovio.Idc.DataAccessLayer;
 using System.Collections.Generic;
 using System;

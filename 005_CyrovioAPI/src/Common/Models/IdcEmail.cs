@@ -1,6 +1,5 @@
 using Cyrovio.AttachFile.BusinessLayer;
 using Cyrovio.Common.BusinessLayer;
-using Cyrovio.Common.BusinessLayer.Collections;
 using Cyrovio.Common.BusinessLayer.Enums;
 using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.DataAccessLayer;

@@ -76,13 +76,15 @@ namespace Cyrovio.Api.Contract.Controllers
         [HttpGet]
         public System.Web.Http.Results.ResponseMessageResult GetLookups(int id)
         {
-            int contract = id;
+            var contract = new ContractManager().MakeContractInstance();
+            contract.ID = id;
+            contract.FillFromContext();
 
             var result = new Dictionary<string, List<LookupValue>>();
             ProcurementManager manager = new ProcurementManager();
             var currencyUnits = manager.GetCurrencyUnits().Select(e => new LookupValue { id = e.ID, title = e.Title }).ToList();
             result.Add("currencyUnits", currencyUnits);
-            var mrpItems = manager.GetMRPItems(contract).Select(e => new LookupValue { id = e.ID, title = e.ItemInfo.DomainEntity.Title }).ToList();
+            var mrpItems = manager.GetMRPItems(contract.MRPID).Select(e => new LookupValue { id = e.ID, title = e.ItemInfo.DomainEntity.Title }).ToList();
             result.Add("mrpItems", mrpItems);
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, result));
 

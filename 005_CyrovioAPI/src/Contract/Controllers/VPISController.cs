@@ -10,7 +10,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using Cyrovio.Common;
 using Cyrovio.Common.BusinessLayer.Jwt;
 
 namespace Cyrovio.Api.Contract.Controllers

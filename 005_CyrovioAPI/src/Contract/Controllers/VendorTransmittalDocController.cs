@@ -72,7 +72,10 @@ namespace Cyrovio.Api.Contract.Controllers
             var result = new Dictionary<string, List<LookupValue>>();
 
             var m = new ContractManager();
-            var data = (from p in m.GetVPISs(transmittalId) select new LookupValue() { id = p.ID, title = p.DocumentNo }).ToList();
+            var transmittal = m.MakeTransmittalInstance();
+            transmittal.ID = transmittalId;
+            transmittal.FillFromContext();
+            var data = (from p in m.GetVPISs(transmittal.ContractID) select new LookupValue() { id = p.ID, title = p.DocumentNo }).ToList();
             result.Add("vpiss", data);
 
             data = (from p in m.GetPurposeOfIssues(type) select new LookupValue() { id = p.ID, title = p.Title }).ToList();

@@ -1,5 +1,4 @@
 using Cyrovio.Api.Common.Models;
-using Cyrovio.Common.BusinessLayer.Models;
 using Cyrovio.Contract.BusinessLayer;
 using System;
 

@@ -4,7 +4,6 @@ using Cyrovio.Api.Procurement.Models;
 using Cyrovio.AttachFile.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.BusinessLayer.User;
-using Cyrovio.Common.BusinessLayer.Utilities;
 using Cyrovio.Contract.BusinessLayer;
 using Cyrovio.Contract.DataAccessLayer;
 using System;
@@ -91,7 +90,7 @@ namespace Cyrovio.Api.Contract.Models
             {
                 fileDirection=entity.FileDirection,
                 deadline=entity.Deadline,
-                vendorAttachs = attachManager.GetAttachedFiles(entity.ID, Cyrovio.Common.BusinessLayer.Enums.EntityType.Vendor_Transmittal_Document)
+                vendorAttachs = attachManager.GetAttachedFiles(entity.ID, Cyrovio.Common.BusinessLayer.Enums.EntityType.VendorTransmittalDoc)
        .Select(a => new AttachedFileModel(a)).ToList()
             };
             

@@ -1,6 +1,5 @@
 using Cyrovio.API.Common.Models;
 using Cyrovio.Common.BusinessLayer.User;
-using Cyrovio.Common.BusinessLayer.Utilities;
 using Cyrovio.Common.DataAccessLayer;
 using Cyrovio.Common.Utils;
 using Cyrovio.Contract.BusinessLayer;

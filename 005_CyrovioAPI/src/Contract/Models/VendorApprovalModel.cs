@@ -1,7 +1,6 @@
 using Cyrovio.API.Common.Models;
 using Cyrovio.AttachFile.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.Exceptions;
-using Cyrovio.Common.BusinessLayer.Utilities;
 using Cyrovio.Contract.BusinessLayer;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http.Results;
-using Cyrovio.Api.Common;
 using Cyrovio.Api.Common.Controllers;
 using Cyrovio.Api.Common.Models;
 using Cyrovio.Api.Procurement.Models;
@@ -78,7 +77,9 @@ namespace Cyrovio.Api.Procurement.Controllers
         [HttpGet]
         public ResponseMessageResult GetLookups(int id)
         {
-            int MRPid = id;
+            var mrp = new ProcurementManager().MakeMRPInstance();
+            mrp.ID = id;
+            mrp.FillFromContext();
             Dictionary<string, List<LookupValue>> lookups = new Dictionary<string, List<LookupValue>>();
 
             ProcurementManager manager = new ProcurementManager();
@@ -90,7 +91,7 @@ namespace Cyrovio.Api.Procurement.Controllers
             }).ToList();
             lookups.Add("currencyUnits", list);
 
-            list = manager.GetByDisciplineItems(MRPid).Select(e => new LookupValue()
+            list = manager.GetByDisciplineItems(mrp.DisciplineID).Select(e => new LookupValue()
             {
                 id = e.ID,
                 title = e.Title

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http.Results;
-using Cyrovio.Api.Common;
 using Cyrovio.Api.Common.Controllers;
 using Cyrovio.Api.Common.Models;
 using Cyrovio.Api.Procurement.Models;

@@ -39,11 +39,11 @@ namespace Cyrovio.Api.Procurement.Controllers
 
             var entity = mrpFlow.MakeFilledDomainEntity();
             
-            if (entity.Save(out errs))
+            if (entity.Save(ref errs))
 
             {
                 if (entity.State != States.New)
-                    if (mrpFlow.saveApprovalState(out errs, entity))
+                    if (mrpFlow.saveApprovalState(ref errs, entity))
                     {
                         //Send Email
                         var email = new VendorFlowEmail();
@@ -122,7 +122,7 @@ namespace Cyrovio.Api.Procurement.Controllers
             approval.entityType = EntityType.MRPVendorflow;
 
 
-            if (approval.Save(out errs))
+            if (approval.Save(ref errs))
             {
 
                 var manager = new ProcurementManager();
@@ -130,7 +130,7 @@ namespace Cyrovio.Api.Procurement.Controllers
                 flow.ID = approval.entityId;
                 flow.FillFromContext();
                 flow.CurrentState = (VendorFlowState)approval.flowState;
-                flow.Save(out errs);
+                flow.Save(ref errs);
                 if (approval.flowState != (int)VendorFlowState.VendorsOffersQualified)
                 {
                     //Send Email

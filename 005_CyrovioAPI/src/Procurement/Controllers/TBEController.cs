@@ -37,7 +37,7 @@ namespace Cyrovio.Api.Procurement.Controllers
             var errs = new List<ServerError>();
             
             var entity = tbe.MakeFilledDomainEntity();
-            if (entity.Save(out errs) )
+            if (entity.Save(ref errs) )
                 return ResponseMessage(Request.CreateResponse(HttpStatusCode.OK, entity.ID));
 
             var parser = new ErrorParser();

@@ -63,6 +63,7 @@ namespace Cyrovio.Api.Procurement.Models
             mrpId = entity.MRPInfo.ID.Value;
             discipline = entity.MRPInfo.DomainEntity.DesciplineName;
             mrpTitle = entity.MRPInfo.DomainEntity.Title;
+            mrpNo = entity.MRPInfo.DomainEntity.MRPNo;
             // Enums are sent as ints so clients receive stable numeric codes.
             vendorFlowStatus = (int)entity.VendorFlowStatus;
             direction = entity.Direction;

@@ -1,4 +1,3 @@
-using Cyrovio.Common;
 using Cyrovio.Common.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.Common.Utils;

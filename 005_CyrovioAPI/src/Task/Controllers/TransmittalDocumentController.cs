@@ -36,7 +36,7 @@ namespace Cyrovio.Api.Task.Controllers
             List<ServerError> err = new List<ServerError>();
             TransmittalDocument ld = transmittal.MakeFilledDomainEntity();
 
-            if (ld.Save(ref err))
+            if (ld.Save(ref err) && transmittal.saveAttachFiles(ref err, ld.ID))
                 return ResponseMessage(Request.CreateResponse(ld.ID));
             else
             {

@@ -10,12 +10,9 @@ using Cyrovio.Api.Common.Controllers;
 using Cyrovio.AttachFile.BusinessLayer;
 using Cyrovio.Task.BusinessLayer;
 using AttachFileData = Cyrovio.AttachFile.DataAccessLayer;
-using Cyrovio.Api.AttachedFile.Controllers;
 using Cyrovio.API.Common.Models;
 using Cyrovio.Common.BusinessLayer.Exceptions;
 using Cyrovio.Common.BusinessLayer.Enums;
-using Cyrovio.AttachFile.BusinessLayer.BL;
-using Cyrovio.Common;
 
 namespace Cyrovio.Api.Task.Models
 {
