@@ -83,12 +83,11 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
                           group after by new { after.ProjectName, after.OrganizationRole } into g
                           select new DisiplinePlan()
                           {
-                              // DurationNumber.Value throws if a matching entry has no duration.
                               project = g.Key.ProjectName,
                               discipline = g.Key.OrganizationRole,
-                              actualTaskTime = g.Where(a => a.EventType == (byte)EventTypes.Task).Sum(p => p.DurationNumber.Value),
-                              actualActivityTime = g.Where(a => a.EventType == (byte)EventTypes.Activity).Sum(p => p.DurationNumber.Value),
-                              overTime = g.Where(a => a.EventType == (byte)EventTypes.Overtime).Sum(p => p.DurationNumber.Value),
+                              actualTaskTime = g.Where(a => a.EventType == (byte)EventTypes.Task).Sum(p => p.DurationNumber ?? 0),
+                              actualActivityTime = g.Where(a => a.EventType == (byte)EventTypes.Activity).Sum(p => p.DurationNumber ?? 0),
+                              overTime = g.Where(a => a.EventType == (byte)EventTypes.Overtime).Sum(p => p.DurationNumber ?? 0),
                           }).ToList();
 
             // A plan row counts for the range only by its end date, so a plan that ends after end

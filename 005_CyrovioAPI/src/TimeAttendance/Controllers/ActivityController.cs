@@ -101,9 +101,8 @@ namespace Cyrovio.API.TimeAttendance.Controllers
             var timeManager = new TimesheetManager();
             var act = timeManager.GetActivityByType(type);
             var rsult = new SingleResultModel<ActivityModel>();
-            // The result of GetActivityByType is wrapped without a null check, so the model shape
-            // depends on what ActivityModel does with its argument.
-            rsult.model = new ActivityModel(act);
+            if (act != null)
+                rsult.model = new ActivityModel(act);
 
             return ResponseMessage(Request.CreateResponse(HttpStatusCode.OK, rsult));
         }

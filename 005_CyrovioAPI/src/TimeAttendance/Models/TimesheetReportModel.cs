@@ -102,6 +102,7 @@ namespace Cyrovio.Api.TimeAttendance.Models
             subject = entity.Subject;
             endDate = entity.EndDate;
             project = entity.ProjectName;
+            projectId = entity.ProjectID;
             startDate = entity.StartDate;
             currentStatus = entity.CurrentStatus;
             eventType = entity.EventType;
