@@ -253,7 +253,7 @@ CREATE TABLE TTaskApproval (
   ExpertUserID int,
   CreationUserID int NOT NULL,
   CreationDate datetime NOT NULL,
-  FOREIGN KEY (TaskID) REFERENCES TTask (ID),
+  FOREIGN KEY (TaskID) REFERENCES TTask (ID) ON DELETE CASCADE,
   FOREIGN KEY (CreationUserID) REFERENCES t100SecurityUsers (UserID),
   FOREIGN KEY (ExpertUserID) REFERENCES t100SecurityUsers (UserID)
 );

@@ -67,7 +67,7 @@ namespace Cyrovio.Api.Procurement.Models
             {
                 foreach (var item in cbePricings)
                 {
-                    if (!cbe.CBEPricings.Any(p => p.ID == item.id))
+                    if (item.id == 0 || !cbe.CBEPricings.Any(p => p.ID == item.id))
                     {
                         CBEPricing cp = cbe.MakeCBEPricingInstance();
                         cp.BasePrice = item.basePrice;

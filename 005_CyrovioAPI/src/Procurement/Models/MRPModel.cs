@@ -80,6 +80,7 @@ namespace Cyrovio.Api.Procurement.Models
                 id = a.ItemID,
                 title = a.ItemInfo.DomainEntity.Title
             }).ToList();
+            this.vendors = new ProcurementManager().GetMRPVendors(entity.ID).Select(a => new MRPVendorModel(a)).ToList();
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace Cyrovio.Api.Procurement.Models
             // Rankings are merged, never removed: ones absent from the request stay on the entity.
             if (tbeRankings != null)
                 foreach (var item in tbeRankings)
-                    if (!si.TBERankings.Any(p => p.ID == item.id))
+                    if (item.id == 0 || !si.TBERankings.Any(p => p.ID == item.id))
                     {
                         var tbeRan = si.MakeTBERankingInstance();
                         tbeRan.Description = item.description;

@@ -289,7 +289,7 @@ namespace Cyrovio.Api.Task.Controllers
     tasks = taskManager.GetDisciplinesPlannedTasks(project.id, rolesIs).Select(e => new TimesheetTaskModel(e)).ToList();
     tasks.ToList().ForEach(x => { if (x.parentId != null) x.taskType = (byte)TaskType.GenericTask; });
 
-    tasks.AddRange(projectTask);
+    tasks.AddRange(projectTask.Where(p => !tasks.Any(t => t.id == p.id)));
     tasks.ForEach(x => x.timesheetHaur = timesheets.Where(t => t.TaskID == x.id).Sum(p => (p.EndDate - p.StartDate).Hours + Math.Round((decimal)(p.EndDate - p.StartDate).Minutes / 60, 1)));
    }
    var result = new ListResultModel<TimesheetTaskModel>();
