@@ -976,8 +976,9 @@ INSERT INTO TPurposeOfIssue (ID, Title, Description, Type) VALUES
  (13, 'C', 'Revise and resubmit', 2),
  (14, 'D', 'Rejected', 2);
 
--- Currencies and units of measure: no endpoint creates them.
-INSERT INTO t000Units (UnitID, Unit, Abriviation, sort) VALUES (1, 'Rial', 'IRR', 1), (2, 'US Dollar', 'USD', 2), (3, 'Euro', 'EUR', 3);
+-- Currencies and units of measure: no endpoint creates them. Unit 1 stands for none and is left out
+-- of the currency lists (ProcurementManager.GetCurrencyUnits).
+INSERT INTO t000Units (UnitID, Unit, Abriviation, sort) VALUES (1, 'None', '-', 0), (2, 'US Dollar', 'USD', 1), (3, 'Euro', 'EUR', 2), (4, 'Rial', 'IRR', 3);
 INSERT INTO TUnitOfMeasure (ID, Title, MeasureType) VALUES (1, 'Each', 1), (2, 'Kilogram', 2), (3, 'Metre', 3);
 
 -- Customer types (Enums.CustomerType).

@@ -136,7 +136,7 @@ namespace Cyrovio.Tests
                 item("Cable", 3);
                 var mrpId = (int)host.PostOk("api/MRP/Post", new { projectId = Project, disciplineId = 2, mrDocumentId = 501, mrpNo = "MR-ME-001", title = "Pumps" });
                 var lookups = host.GetOk("api/MRPItem/GetLookups/" + mrpId);
-                Assert.Equal(new[] { "US Dollar", "Euro" }, lookups["currencyUnits"].Select(c => (string)c["title"]));
+                Assert.Equal(new[] { "US Dollar", "Euro", "Rial" }, lookups["currencyUnits"].Select(c => (string)c["title"]));
                 Assert.Equal("Pump", (string)Assert.Single(lookups["items"])["title"]);
 
                 var line = new { mrpId, item = new { id = pump }, tagNo = "P-101", quantity = 2m, estUnitPrice = 15000m, estCurrency = new { id = 2 }, estWeight = 850.5, contigency = 10m };
@@ -353,7 +353,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(new[] { true, true }, host.GetOk("api/TBE/GetSingle/" + mrpId)["model"]["tbeRankings"].Select(r => (bool)r["isQualified"]));
 
                 var currencies = host.GetOk("api/CBE/GetLookups")["currencyUnits"];
-                Assert.Equal(new[] { "US Dollar", "Euro" }, currencies.Select(c => (string)c["title"]));
+                Assert.Equal(new[] { "US Dollar", "Euro", "Rial" }, currencies.Select(c => (string)c["title"]));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/CBE/GetSingle/" + mrpId)["model"].Type);
                 var cbeDate = new DateTime(2024, 6, 1);
                 var cbeId = (int)host.PostOk("api/CBE/Post", new
