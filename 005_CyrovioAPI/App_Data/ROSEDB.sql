@@ -69,7 +69,7 @@ CREATE TABLE TProjectCustomer (
   ProjectID uniqueidentifier NOT NULL,
   CustomerID uniqueidentifier NOT NULL,
   CreationDate datetime NOT NULL,
-  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID) DEFERRABLE INITIALLY DEFERRED,
+  FOREIGN KEY (ProjectID) REFERENCES t400ProjectsWBSManagement (ProjectID) ON DELETE CASCADE DEFERRABLE INITIALLY DEFERRED,
   FOREIGN KEY (CustomerID) REFERENCES TCustomer (CustomerID) DEFERRABLE INITIALLY DEFERRED
 );
 CREATE TABLE TCustomer (
@@ -349,7 +349,7 @@ CREATE TABLE TSectionActivity (
   ID INTEGER PRIMARY KEY,
   ActivityID int NOT NULL,
   OrganisationRoleID int NOT NULL,
-  FOREIGN KEY (ActivityID) REFERENCES TActivity (ID),
+  FOREIGN KEY (ActivityID) REFERENCES TActivity (ID) ON DELETE CASCADE,
   FOREIGN KEY (OrganisationRoleID) REFERENCES t100SecutityUserType (UserTypeID)
 );
 CREATE TABLE TTimeSheet (
@@ -672,7 +672,7 @@ CREATE TABLE TVendorItem (
   VendorID int NOT NULL,
   CreationUserID int NOT NULL,
   CreationDate datetime NOT NULL,
-  FOREIGN KEY (VendorID) REFERENCES TVendor (ID),
+  FOREIGN KEY (VendorID) REFERENCES TVendor (ID) ON DELETE CASCADE,
   FOREIGN KEY (ItemId) REFERENCES TProcurementItem (ID)
 );
 -- Plain tables whose rows come from outside this program: the document register (documents that

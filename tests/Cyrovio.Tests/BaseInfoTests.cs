@@ -43,12 +43,12 @@ namespace Cyrovio.Tests
                 Assert.Equal("Refinery", (string)stored["project"]["title"]);
                 Assert.Equal("IFA", (string)stored["purposeOfIssue"]["title"]);
 
-                // Posting the level without its second condition removes that condition.
+                // Posting the level without its second condition removes that condition; the first takes its new value.
                 var kept = (int)stored["conditions"][0]["id"];
-                host.PostOk("api/PCT/Post", new { id, level.customer, level.project, level.purposeOfIssue, level.documentClass, pct = 45.0, conditions = new[] { new { id = kept, feild = 1, conditionOprand = 1, value = "A" } } });
+                host.PostOk("api/PCT/Post", new { id, level.customer, level.project, level.purposeOfIssue, level.documentClass, pct = 45.0, conditions = new[] { new { id = kept, feild = 1, conditionOprand = 1, value = "A-changed" } } });
                 var edited = Assert.Single(host.GetOk("api/PCT/AllPCTs")["data"]);
                 Assert.Equal(45.0, (double)edited["pct"]);
-                Assert.Equal(kept, (int)Assert.Single(edited["conditions"])["id"]);
+                Assert.Equal(kept + " A-changed", $"{Assert.Single(edited["conditions"])["id"]} {edited["conditions"][0]["value"]}");
 
                 // A purpose of issue that does not exist is refused by the database.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/PCT/Post", new { level.customer, level.project, purposeOfIssue = new { id = 999 }, level.documentClass, level.pct }).StatusCode);

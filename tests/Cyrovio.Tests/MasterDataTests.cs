@@ -79,12 +79,11 @@ namespace Cyrovio.Tests
                 Assert.Equal("REF-P6", (string)Assert.Single(host.GetOk("api/Project/PrimaveraProjects")["data"])["title"]);
                 Assert.Equal(55, (int)Assert.Single(host.GetOk("api/Project/AllPrimaveraProjectIds")["data"])["id"]);
 
-                // A project that still has customers cannot be deleted.
-                Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Project/Delete", new { id }).StatusCode);
-                host.PostOk("api/Project/Post", new { id, projectName = "Refinery", projectId = (string)project["projectId"], isActive = false, projectP3 = new { id = 55 }, projectCustomers = new object[0] });
-                Assert.Empty(host.GetOk("api/Project/GetSingle/" + id)["model"]["projectCustomers"]);
+                host.PostOk("api/Project/Post", new { id, projectName = "Refinery", projectId = (string)project["projectId"], isActive = false, projectP3 = new { id = 55 }, projectCustomers = new[] { new { customerId = customerGuid } } });
+                Assert.Single(host.GetOk("api/Project/GetSingle/" + id)["model"]["projectCustomers"]);
                 Assert.Empty(host.GetOk("api/Project/ActiveProjects")["data"]);
 
+                // A project that still has customers is deleted with them.
                 Assert.Equal(id, (int)host.PostOk("api/Project/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Project/GetSingle/" + id)["model"].Type);
             }

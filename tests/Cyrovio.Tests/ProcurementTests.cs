@@ -70,9 +70,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("Name is required", ProgramHost.Json(refused).Select(m => (string)m));
 
-                // A vendor that still supplies items cannot be deleted; without them it can.
-                Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Vendor/Delete", new { id }).StatusCode);
-                host.PostOk("api/Vendor/Post", new { id, name = "Acme Pumps", vendorItems = new object[0] });
+                // A vendor that still supplies items is deleted with them.
                 Assert.Equal(id, (int)host.PostOk("api/Vendor/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/Vendor/GetAll")["data"]);
             }
@@ -103,7 +101,10 @@ namespace Cyrovio.Tests
                 Assert.Equal("Pump", (string)Assert.Single(stored["items"])["title"]);
                 Assert.Equal("Acme Pumps", (string)Assert.Single(stored["vendors"])["vendor"]["title"]);
 
-                host.PostOk("api/MRP/Post", new { id, mrp.projectId, mrp.disciplineId, mrp.disciplineTitle, mrp.mrDocumentId, mrp.mrpNo, title = "Pumps and drivers", mrp.planInquiryStart });
+                host.PostOk("api/MRP/Post", new { id, mrp.projectId, mrp.disciplineId, mrp.disciplineTitle, mrp.mrDocumentId, mrp.mrpNo, title = "Pumps and drivers", mrp.planInquiryStart, statusType = 2 });
+                Assert.Equal(2, (int)host.GetOk("api/MRP/GetSingle/" + id)["model"]["statusType"]);
+                // A vendor invited to a requisition cannot be deleted.
+                Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Vendor/Delete", new { id = vendorId }).StatusCode);
                 var summary = host.GetOk("api/MRP/GetSummary/" + id)["model"];
                 Assert.Equal("MR-ME-001 Pumps and drivers", $"{summary["mrpNo"]} {summary["title"]}");
 
@@ -184,6 +185,9 @@ namespace Cyrovio.Tests
                 Assert.Equal("data sheet.pdf", (string)file["fileName"]);
                 Assert.Equal(content, host.Get((string)file["path"]).Content.ReadAsByteArrayAsync().Result);
                 Assert.Equal(id, (int)Assert.Single(host.GetOk("api/MRPDocument/GetMRTDocuments/" + mrpId)["data"])["id"]);
+                // The document as read posts back unchanged.
+                Assert.Equal(mrpId, (int)stored["mrpId"]);
+                Assert.Equal(id, (int)host.PostOk("api/MRPDocument/Post", stored));
 
                 // A document that names no project document is refused.
                 var refused = host.Post("api/MRPDocument/Post", new { mrpId, document = new { title = "ME-DS-002" } });

@@ -44,9 +44,8 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("Code is required", ProgramHost.Json(refused).ToString());
 
-                // An activity that still has sections cannot be deleted.
-                Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Activity/Delete", new { id }).StatusCode);
-                host.PostOk("api/Activity/Post", new { id, title = "Drawings", code = "ENG-01", activityType = 2, activity = new { id = parent }, sections = new object[0] });
+                // An activity with child activities cannot be deleted; one with sections is deleted with them.
+                Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Activity/Delete", new { id = parent }).StatusCode);
                 Assert.Equal(id, (int)host.PostOk("api/Activity/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Activity/GetSingle/" + id)["model"].Type);
                 Assert.Single(host.GetOk("api/Activity/GetAll")["data"]);
@@ -65,9 +64,11 @@ namespace Cyrovio.Tests
                 Assert.Equal("Mechanical", (string)resource["disciplineTitle"]);
                 Assert.Equal(4.5m, (decimal)resource["availableResources"]);
 
-                host.PostOk("api/DisciplineResource/Post", new { id, disciplineId = 3, availableResources = 6 });
+                host.PostOk("api/DisciplineResource/Post", new { id, disciplineId = 3, availableResources = 6, startDate = new DateTime(2024, 1, 1), endDate = new DateTime(2024, 12, 31) });
                 var listed = Assert.Single(host.GetOk("api/DisciplineResource/DisciplineResource")["data"]);
                 Assert.Equal("Electrical", (string)listed["disciplineTitle"]);
+                Assert.Equal(new DateTime(2024, 12, 31), (DateTime)host.GetOk("api/DisciplineResource/GetSingle/" + id)["model"]["endDate"]);
+                Assert.Equal(new DateTime(2024, 1, 1), (DateTime)listed["startDate"]);
                 Assert.Equal(6m, (decimal)listed["availableResources"]);
 
                 var projectId = (int)host.PostOk("api/Project/Post", new { projectName = "Refinery", isActive = true });

@@ -74,9 +74,15 @@ INSERT INTO TTaskApproval (TaskID, FlowState, FileDirection, CreationUserID, Cre
                 Assert.Equal(new[] { "DOC-2", "DOC-1" }, host.GetOk($"api/transmittalDocument/AllApprovedDocuments/{project}/{client}")["data"].Select(d => (string)d["documentNo"]));
                 Assert.Empty(host.GetOk($"api/transmittalDocument/AllApprovedDocuments/{project}/{subcontractor}")["data"]);
                 Assert.Equal("final", (string)host.GetOk("api/TransmittalDocument/ApprovedDocumentFile/1")["model"]["fileDirection"]);
+                Assert.Equal(JTokenType.Null, host.GetOk("api/TransmittalDocument/ApprovedDocumentFile/2")["model"].Type);
 
                 host.PostOk("api/OrganizationPosition/Post", new { user = new { id = 1 }, position = new { id = 36 }, discipline = new { id = 2 } });
                 Assert.Equal("System Administrator - Engineering Manager", (string)host.GetOk("api/transmittal/OrganizationEngineeringManager")["model"]["name"]);
+
+                // With the client taken off the project, its transmittal shows no customer name.
+                host.PostOk("api/Project/Post", new { id = (int)host.GetOk("api/Project/SingleProject/" + project)["model"]["id"], projectName = "Refinery", projectId = project, isActive = true, projectP3 = new { id = 55 }, projectCustomers = new[] { new { customerId = subcontractor } } });
+                Assert.Equal(JTokenType.Null, Assert.Single(host.GetOk("api/Transmittal/AllTransmittal/" + project)["data"])["customer"]["title"].Type);
+                Assert.Equal(JTokenType.Null, host.GetOk("api/Transmittal/GetSingle/" + id)["model"]["customer"]["title"].Type);
 
                 // A transmittal that still has documents cannot be deleted.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Transmittal/Delete", new { id }).StatusCode);
@@ -97,9 +103,11 @@ INSERT INTO TTaskApproval (TaskID, FlowState, FileDirection, CreationUserID, Cre
                 var id = (int)host.PostOk("api/Transmittal/Post", new { customer = new { id = client }, projectId = project, transmittalNo = "TR-1", transmittalType = 1, transmittalDate = new DateTime(2024, 3, 1) });
                 host.PostOk("api/TransmittalDocument/Post", Document(id, 1, "DOC-1", project));
                 host.PostOk("api/TransmittalDocument/Post", Document(id, 2, "DOC-2", project));
-                // Class A reaches 60% at issue for approval when the category is Drawing; class B has no level.
+                // At issue for approval, class A reaches 60% when the category is not a Datasheet, class B 50% when it is not a Diagram.
                 host.PostOk("api/PCT/Post", new { customer = new { id = client }, project = new { id = project }, purposeOfIssue = new { id = 1 }, documentClass = "A", pct = 60.0,
-                    conditions = new[] { new { id = 0, feild = 3, conditionOprand = 1, value = "Drawing" } } });
+                    conditions = new[] { new { id = 0, feild = 3, conditionOprand = 2, value = "Datasheet" } } });
+                host.PostOk("api/PCT/Post", new { customer = new { id = client }, project = new { id = project }, purposeOfIssue = new { id = 1 }, documentClass = "B", pct = 50.0,
+                    conditions = new[] { new { id = 0, feild = 3, conditionOprand = 2, value = "Diagram" } } });
 
                 var tree = host.PostOk("api/Transmittal/CalculatePCTDocuments", new { projectId = project, customerId = client, planDate = new DateTime(2024, 6, 1) })["data"];
                 Func<string, JToken> node = key => tree.Single(n => (string)n["docNo"] == key || (n["docNo"].Type == JTokenType.Null && (string)n["wbsShortName"] == key));

@@ -187,18 +187,20 @@ namespace Cyrovio.Task.BusinessLayer
                         var check = true;
                         foreach (var condition in pctCondition.TPCTConditions)
                         {
+                            // Equal holds when the comparison is true, NotEqual when it is false.
+                            var equal = (ConditionOprand)condition.ConditionOprand != ConditionOprand.NotEqual;
                             switch ((ConditionFeild)condition.Feild)
                             {
                                 case ConditionFeild.Comment:
-                                    check = check && (documents[i].lastCommentAfterIssue != null &&  documents[i].lastCommentAfterIssue.docStatusTitle == condition.Value);
+                                    check = check && (documents[i].lastCommentAfterIssue != null &&  documents[i].lastCommentAfterIssue.docStatusTitle == condition.Value) == equal;
                                     break;
                                 case ConditionFeild.Revision:
                                     // lastTransmittal is non-null here, because a level is only
                                     // found when it exists.
-                                    check = check && (documents[i].lastTransmittal.revision == condition.Value);
+                                    check = check && (documents[i].lastTransmittal.revision == condition.Value) == equal;
                                     break;
                                 case ConditionFeild.DocType:
-                                    check = check && (documents[i].docCatgName == condition.Value);
+                                    check = check && (documents[i].docCatgName == condition.Value) == equal;
                                     break;
 
                             }

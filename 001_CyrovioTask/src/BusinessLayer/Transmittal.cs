@@ -99,24 +99,24 @@ namespace Cyrovio.Task.BusinessLayer
 
         /// <summary>
         /// Looks up the customer in VProjectCustomers on every read; with no matching customer,
-        /// FirstOrDefault yields null and .Name throws.
+        /// it gives null.
         /// </summary>
         public string CustomerTitle
         {
             get
             {
-                return Context.VProjectCustomers.FirstOrDefault(x => x.CustomerID == Entity.CustomerID).Name;
+                return Context.VProjectCustomers.FirstOrDefault(x => x.CustomerID == Entity.CustomerID)?.Name;
             }
         }
 
         /// <summary>
-        /// Same lookup as CustomerTitle, with the same failure when no customer matches.
+        /// Same lookup as CustomerTitle, null when no customer matches.
         /// </summary>
         public string CustomerContactName
         {
             get
             {
-                return Context.VProjectCustomers.FirstOrDefault(x => x.CustomerID == Entity.CustomerID).ContactName;
+                return Context.VProjectCustomers.FirstOrDefault(x => x.CustomerID == Entity.CustomerID)?.ContactName;
             }
         }
 

@@ -54,7 +54,7 @@ namespace Cyrovio.Api.Baseinfo.Models
 
         /// <summary>
         /// Merges the posted conditions into the stored ones: unknown ids are added as New, stored
-        /// ids missing from the post are marked Delete, and matching ids are left unchanged.
+        /// ids missing from the post are marked Delete, and matching ids take the posted values.
         /// </summary>
         public PCTLevel MakeFilledDomainEntity()
         {
@@ -71,8 +71,8 @@ namespace Cyrovio.Api.Baseinfo.Models
             i.PCT = this.pct;
             foreach (var item in conditions)
             {
-                // A posted condition whose id is already stored is skipped, so edits to its field,
-                // operator or value are not saved; id 0 is always a new condition.
+                // A posted condition whose id is already stored takes the posted field, operator
+                // and value; id 0 is always a new condition.
                 if (item.id == 0 || !(i.Conditions.Any(p => p.ID == item.id)))
                 {
                     var c = i.MakeConditionInstance();
@@ -81,6 +81,13 @@ namespace Cyrovio.Api.Baseinfo.Models
                     c.Value = item.value;
                     c.State = Cyrovio.Common.BusinessLayer.States.New;
                     i.Conditions.Add(c);
+                }
+                else
+                {
+                    var c = i.Conditions.First(p => p.ID == item.id);
+                    c.Feild = (Cyrovio.Common.BusinessLayer.Enums.ConditionFeild)item.feild;
+                    c.ConditionOprand = (Cyrovio.Common.BusinessLayer.Enums.ConditionOprand)item.conditionOprand;
+                    c.Value = item.value;
                 }
             }
             // ID 0 marks a condition not yet stored; excluding it keeps the ones just added from

@@ -42,6 +42,7 @@ namespace Cyrovio.Api.Procurement.Models
         {
             base.FillFromDomainEntity(entity);
             AttachFileManager mgrAttachFile = new AttachFileManager();
+            this.mrpId = entity.MRPID;
 
             // Attached files are read from the attachment store by this record's id and the
             // MRPDocument entity type, not from the record itself.

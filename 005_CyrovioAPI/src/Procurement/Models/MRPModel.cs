@@ -73,6 +73,7 @@ namespace Cyrovio.Api.Procurement.Models
             this.projectId = entity.ProjectID;
             this.disciplineId = entity.DisciplineID;
             this.disciplineTitle = entity.DesciplineName;
+            this.statusType = (int)entity.StatusType;
             // Each item needs its item info loaded, because the title is read through
             // ItemInfo.DomainEntity.
             this.items = entity.MRPItems.Select(a => new LookupValue()
@@ -108,6 +109,7 @@ namespace Cyrovio.Api.Procurement.Models
 
             mrp.DisciplineID = this.disciplineId;
             mrp.DesciplineName = this.disciplineTitle;
+            mrp.StatusType = (Cyrovio.Common.BusinessLayer.Enums.StatusType)this.statusType;
             return mrp;
         }
 

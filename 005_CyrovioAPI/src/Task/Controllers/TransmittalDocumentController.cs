@@ -130,7 +130,8 @@ namespace Cyrovio.Api.Task.Controllers
             DocumentManager documentManager = new DocumentManager();
             TaskApproval taskApproval = documentManager.GetApprovedDocumentFile(id);
             var model = new SingleResultModel<TaskApprovalModel>();
-            model.model = new TaskApprovalModel(taskApproval);
+            if (taskApproval != null)
+                model.model = new TaskApprovalModel(taskApproval);
             return ResponseMessage(Request.CreateResponse(HttpStatusCode.OK, model));
         }
 

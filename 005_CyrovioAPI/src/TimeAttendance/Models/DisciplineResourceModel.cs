@@ -33,7 +33,7 @@ namespace Cyrovio.API.TimeAttendance.Models
 		public string disciplineTitle { get; set; }
 
         /// <summary>
-        /// startDate and endDate are never set from the entity or copied back to it here.
+        /// startDate and endDate read 0001-01-01 when none is stored.
         /// </summary>
         public DateTime startDate { get; set; }
         /// <summary>
@@ -71,12 +71,14 @@ namespace Cyrovio.API.TimeAttendance.Models
             this.disciplineTitle = entity.DisciplineTitle;
             this.disciplineId = entity.DisciplineID;
             this.availableResources = entity.AvailableResources;
+            this.startDate = entity.StartDate.GetValueOrDefault();
+            this.endDate = entity.EndDate.GetValueOrDefault();
 
 
         }
 
         /// <summary>
-        /// The stored record is loaded first and only the count and specialty id are overwritten,
+        /// The stored record is loaded first and only the count, specialty id and dates are overwritten,
         /// so other stored fields stay as they are.
         /// </summary>
         public DisciplineResource MakeFilledDomainEntity()
@@ -87,6 +89,8 @@ namespace Cyrovio.API.TimeAttendance.Models
             dr.FillFromContext();
             dr.AvailableResources = availableResources;
             dr.DisciplineID = disciplineId;
+            dr.StartDate = startDate;
+            dr.EndDate = endDate;
             return dr;
         }
     }
