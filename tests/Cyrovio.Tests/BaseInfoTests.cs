@@ -53,6 +53,7 @@ namespace Cyrovio.Tests
                 // A purpose of issue that does not exist is refused by the database.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/PCT/Post", new { level.customer, level.project, purposeOfIssue = new { id = 999 }, level.documentClass, level.pct }).StatusCode);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/PCT/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/PCT/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/PCT/AllPCTs")["data"]);
             }

@@ -37,6 +37,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Equal("MRP Vendor is required", (string)Assert.Single(ProgramHost.Json(refused)));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Contract/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Contract/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Contract/GetSingle/" + id)["model"].Type);
                 Assert.Empty(host.GetOk("api/contract/GetAll/" + project)["data"]);
@@ -69,6 +70,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Equal("Item is required", (string)Assert.Single(ProgramHost.Json(refused)));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/ContractItem/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/ContractItem/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/ContractItem/GetAll/" + contract)["data"]);
             }
@@ -99,6 +101,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Equal("Contract Item is required", (string)Assert.Single(ProgramHost.Json(refused)));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/ContractGuaranty/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/ContractGuaranty/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/ContractGuaranty/GetAll/" + contract)["data"]);
             }
@@ -125,6 +128,7 @@ namespace Cyrovio.Tests
                 // A contract that does not exist is refused by the database.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/ContractTermPayment/Post", new { contractId = 99, percent = 10m, paymentType = 1 }).StatusCode);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/ContractTermPayment/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/ContractTermPayment/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/ContractTermPayment/GetAll/" + contract)["data"]);
             }
@@ -162,6 +166,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Equal("Document No is required", (string)Assert.Single(ProgramHost.Json(refused)));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/VPIS/Delete", new { id = late }));
                 Assert.Equal(late, (int)host.PostOk("api/VPIS/Delete", new { id = late }));
                 Assert.Equal("VD-002", (string)Assert.Single(host.GetOk("api/VPIS/GetAll/" + contract)["data"])["documentNo"]);
             }
@@ -194,6 +199,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(new[] { "VD-001" }, lookups["vpiss"].Select(v => (string)v["title"]));
                 Assert.Equal(new[] { "A", "B", "C", "D" }, lookups["purposeOfIssues"].Select(p => (string)p["title"]));
                 Assert.Equal(new[] { "IFA", "IFI", "IFC", "AFC" }, host.GetOk("api/vendorTransmittalDoc/GetLookups/" + id + "/1")["purposeOfIssues"].Select(p => (string)p["title"]));
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/VendorTransmittal/Delete", new { id = reply }));
                 Assert.Equal(reply, (int)host.PostOk("api/VendorTransmittal/Delete", new { id = reply }));
 
                 // A draft (no state) is registered without mail.

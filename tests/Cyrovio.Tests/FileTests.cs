@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Text;
 using Xunit;
 
@@ -20,6 +21,7 @@ namespace Cyrovio.Tests
                 host.Sql("INSERT INTO TPrimaveraDocument (ProjectID, DocumentNo, CreationDate) VALUES (55, 'DOC-1', '2024-01-01');" +
                          "INSERT INTO TASKDOC (ProjectID, proj_id, doc_id, doc_short_name, doc_catg_name, wbs_id, task_id, dueDate) VALUES ('11111111-0000-0000-0000-000000000001', 55, 1, 'DOC-1', 'Drawing', 1, 1, '2024-06-01');");
                 var content = Encoding.UTF8.GetBytes("plot plan");
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/files/upload/3/Drawings/7/42", new MultipartFormDataContent { { new ByteArrayContent(content), "file", "plot plan.pdf" } }));
                 var href = (string)host.PostOk("api/files/upload/3/Drawings/7/42", null, ("plot plan.pdf", content))["href"];
                 Assert.StartsWith("api/files/get/3/Drawings/7/42/", href);
                 Assert.EndsWith("/plot plan/pdf", href);

@@ -70,6 +70,7 @@ namespace Cyrovio.Tests
                 // An originating discipline that does not exist is refused by the database.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Idc/Post", new { entityId = taskId, entityType = 4, projectId = project, desciplineId = 999 }).StatusCode);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Idc/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Idc/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Idc/GetSingle/" + id)["model"].Type);
                 Assert.Equal(JTokenType.Null, host.GetOk($"api/idc/EntityIdc/{taskId}/4")["model"].Type);

@@ -26,7 +26,9 @@ namespace Cyrovio.Tests
                 Assert.Contains("Jon Doe", host.GetOk("api/SecurityUser/AllUsers")["data"].Select(u => (string)u["firstName"] + " " + (string)u["lastName"]));
                 host.SignIn("jdoe", "secret");
                 Assert.Equal("Jon Doe", (string)host.GetOk("api/token/GetLoggedUser")["fullname"]);
+                host.SignIn();
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/SecurityUser/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/SecurityUser/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/SecurityUser/GetSingle/" + id)["model"].Type);
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/SecurityUser/Delete", new { id }).StatusCode);
@@ -54,6 +56,7 @@ namespace Cyrovio.Tests
                 // A customer type that does not exist is refused by the database.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Customer/Post", new { customerName = "Bad", customerType = new { id = "6a0e2f57-0000-0000-0000-000000000000" } }).StatusCode);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Customer/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Customer/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/Customer/AllCustomers")["data"]);
             }
@@ -84,6 +87,7 @@ namespace Cyrovio.Tests
                 Assert.Empty(host.GetOk("api/Project/ActiveProjects")["data"]);
 
                 // A project that still has customers is deleted with them.
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Project/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Project/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Project/GetSingle/" + id)["model"].Type);
             }
@@ -114,6 +118,7 @@ namespace Cyrovio.Tests
                 // No user given: stored as user 0, which the database refuses.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/OrganizationPosition/Post", new { position = new { id = 25 }, discipline = new { id = 2 } }).StatusCode);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/OrganizationPosition/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/OrganizationPosition/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/OrganizationPosition/AllOrganizationPositionUsers")["data"]);
             }
@@ -148,6 +153,7 @@ namespace Cyrovio.Tests
                 // A position that does not exist is refused by the database.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/ProjectPosition/Post", new { project = new { id = projectGuid }, user = new { id = 1 }, position = new { id = 999 } }).StatusCode);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/ProjectPosition/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/ProjectPosition/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/ProjectPosition/AllProjectPositionUsers")["data"]);
             }

@@ -104,6 +104,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Equal("DocumentNo is required", (string)Assert.Single(ProgramHost.Json(refused)));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/PlannedTask/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/PlannedTask/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/PlannedTask/GetSingle/" + id)["model"].Type);
                 Assert.Equal(JTokenType.Null, host.GetOk($"api/idc/EntityIdc/{id}/4")["model"].Type);

@@ -37,6 +37,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, duplicate.StatusCode);
                 Assert.Contains("Item Description is Duplicated!", ProgramHost.Json(duplicate).Select(m => (string)m));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Item/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Item/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/Item/GetAll")["data"]);
             }
@@ -71,6 +72,7 @@ namespace Cyrovio.Tests
                 Assert.Contains("Name is required", ProgramHost.Json(refused).Select(m => (string)m));
 
                 // A vendor that still supplies items is deleted with them.
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Vendor/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Vendor/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/Vendor/GetAll")["data"]);
             }
@@ -120,6 +122,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("MRPNo is required", ProgramHost.Json(refused).Select(m => (string)m));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/MRP/Delete", new { id = other }));
                 Assert.Equal(other, (int)host.PostOk("api/MRP/Delete", new { id = other }));
                 Assert.Empty(host.GetOk("api/mrp/GetAll/" + Project + "/3")["data"]);
             }
@@ -156,6 +159,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("Item is required", ProgramHost.Json(refused).Select(m => (string)m));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/MRPItem/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/MRPItem/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/MRPItem/GetMRTItems/" + mrpId)["data"]);
             }
@@ -194,6 +198,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("Document is required", ProgramHost.Json(refused).Select(m => (string)m));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/MRPDocument/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/MRPDocument/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/MRPDocument/GetMRTDocuments/" + mrpId)["data"]);
                 // Attached again, the document takes the freed id (the highest row id is reused) and
@@ -228,6 +233,7 @@ namespace Cyrovio.Tests
                     host.GetOk("api/MRPVendor/GetMRPVendors/" + mrpId)["data"].Select(v => $"{v["vendor"]["title"]} {v["mrpVersion"]}"));
 
                 // The model as GetSingle returns it removes the invitation.
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/MRPVendor/Delete", host.GetOk("api/MRPVendor/GetSingle/" + craneId)["model"]));
                 Assert.Equal(craneId, (int)host.PostOk("api/MRPVendor/Delete", host.GetOk("api/MRPVendor/GetSingle/" + craneId)["model"]));
                 Assert.Equal(new[] { boltId, id }, host.GetOk("api/MRPVendor/GetMRPVendorsLookup/" + mrpId)["data"].Select(v => (int)v["id"]));
                 Assert.Equal(new[] { "Bolt Industries", "Acme Pumps" }, host.GetOk("api/TBE/GetMRPVendors/" + mrpId)["data"].Select(v => (string)v["title"]));
@@ -327,6 +333,7 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("Subject is required", ProgramHost.Json(refused).Select(m => (string)m));
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/MRPVendorFlow/Delete", new { id = answer }));
                 Assert.Equal(answer, (int)host.PostOk("api/MRPVendorFlow/Delete", new { id = answer }));
                 Assert.Equal("AC-001", (string)Assert.Single(host.GetOk("api/MRPVendorFlow/GetMRTVendorFlow/" + mrpVendor)["data"])["letterNo"]);
             }

@@ -84,6 +84,18 @@ namespace Cyrovio.Tests
             return Client.PostAsync(path, form).Result;
         }
 
+        /// <summary>
+        /// The status of a request sent without the signed-in user's token: a GET, or a POST of body.
+        /// </summary>
+        public HttpStatusCode Anonymous(string path, object body = null)
+        {
+            using (var client = new HttpClient { BaseAddress = Client.BaseAddress })
+            {
+                var content = body as HttpContent ?? new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                return (body == null ? client.GetAsync(path) : client.PostAsync(path, content)).Result.StatusCode;
+            }
+        }
+
         public JToken GetOk(string path) => Ok(Get(path));
 
         public JToken PostOk(string path, object body, params (string name, byte[] content)[] files) =>

@@ -46,6 +46,7 @@ namespace Cyrovio.Tests
 
                 // An activity with child activities cannot be deleted; one with sections is deleted with them.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Activity/Delete", new { id = parent }).StatusCode);
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Activity/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Activity/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Activity/GetSingle/" + id)["model"].Type);
                 Assert.Single(host.GetOk("api/Activity/GetAll")["data"]);
@@ -124,6 +125,7 @@ namespace Cyrovio.Tests
                 Assert.Equal("09:30", (string)host.PostOk("api/Timesheet/GetDateDuration", new { startDate = day.AddHours(8), endDate = day.AddHours(17.5) }));
                 Assert.Equal(new PersianCalendar().GetYear(DateTime.Now), (int)host.GetOk("api/Timesheet/Fiscallyears")["data"].First()["id"]);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Timesheet/Delete", new { id = leaveId }));
                 Assert.Equal(leaveId, (int)host.PostOk("api/Timesheet/Delete", new { id = leaveId }));
                 Assert.Equal(id, (int)host.PostOk("api/Timesheet/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Timesheet/GetSingle/" + id)["model"].Type);
@@ -196,6 +198,7 @@ namespace Cyrovio.Tests
                 host.PostOk("api/Timesheet/Post", new { title = "Training", start = day.AddHours(12), end = day.AddHours(14), eventType = 1, currentStatus = 1, organizationRoleId = 2, isAllDay = false });
                 var range = new { startDate = day, endDate = day.AddDays(1) };
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/TimesheetReport/TimeSheetReport", new { eventTypes = new[] { 2 }, projectId = project, userId = 1, range.startDate, range.endDate }));
                 var mine = Assert.Single(host.PostOk("api/TimesheetReport/TimeSheetReport", new { eventTypes = new[] { 2 }, projectId = project, userId = 1, range.startDate, range.endDate })["data"]);
                 Assert.Equal("Plot plan Refinery", mine["title"] + " " + mine["project"]);
                 Assert.Equal(project, (string)mine["projectId"]);
@@ -242,12 +245,14 @@ namespace Cyrovio.Tests
                 Assert.Equal("System Administrator", (string)punches[0]["fullName"]);
 
                 var calendar = new PersianCalendar();
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous($"api/TimesheetReport/UserAttendance/1000/{calendar.GetYear(yesterday)}/{calendar.GetMonth(yesterday)}"));
                 var month = host.GetOk($"api/TimesheetReport/UserAttendance/1000/{calendar.GetYear(yesterday)}/{calendar.GetMonth(yesterday)}")["data"];
                 Assert.Equal(calendar.GetDaysInMonth(calendar.GetYear(yesterday), calendar.GetMonth(yesterday)) + 1, month.Count());
                 var worked = month.Single(d => (DateTime)d["userDate"] == yesterday);
                 Assert.Equal("08:00 17:00 09:00 01:30", $"{worked["enter1"]} {worked["leave1"]} {worked["total"]} {worked["overtime"]}");
                 Assert.Equal("01:30", (string)month.Last()["overtime"]);
 
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/TimesheetReport/PersonnelOnOff"));
                 var onOff = host.GetOk("api/TimesheetReport/PersonnelOnOff")["data"];
                 Assert.Equal(new[] { "Administrator System True 1300", "Doe John False 0" }, onOff.Select(p => $"{p["fullName"]} {p["inOut"]} {p["lastTime"]}"));
 

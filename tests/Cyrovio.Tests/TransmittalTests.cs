@@ -86,8 +86,10 @@ INSERT INTO TTaskApproval (TaskID, FlowState, FileDirection, CreationUserID, Cre
 
                 // A transmittal that still has documents cannot be deleted.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/Transmittal/Delete", new { id }).StatusCode);
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/TransmittalDocument/Delete", new { id = (int)host.GetOk("api/TransmittalDocument/AllTransmittalDocuments/" + project)["data"][0]["id"] }));
                 foreach (var d in host.GetOk("api/TransmittalDocument/AllTransmittalDocuments/" + project)["data"])
                     host.PostOk("api/TransmittalDocument/Delete", new { id = (int)d["id"] });
+                Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Transmittal/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Transmittal/Delete", new { id }));
                 Assert.Empty(host.GetOk("api/Transmittal/AllTransmittal/" + project)["data"]);
             }

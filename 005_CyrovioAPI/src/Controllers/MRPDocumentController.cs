@@ -54,6 +54,8 @@ namespace Cyrovio.Api.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody] MRPDocumentModel mrpItem)
         {
             List<ServerError> error = new List<ServerError>();

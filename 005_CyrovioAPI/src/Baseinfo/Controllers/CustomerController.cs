@@ -50,6 +50,8 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody] CustomerModel customer)
         {
             List<ServerError> lstErrors = new List<ServerError>();

@@ -49,6 +49,8 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody] OrganizationPositionModel pos)
         {
             List<ServerError> lstErrors = new List<ServerError>();

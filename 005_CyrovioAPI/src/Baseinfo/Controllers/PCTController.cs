@@ -52,6 +52,8 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]PCTLevelModel pct)
         {
             var serverErrors = new List<ServerError>();

@@ -64,6 +64,8 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]ProjectModel project)
         {
             var serverErrors = new List<ServerError>();

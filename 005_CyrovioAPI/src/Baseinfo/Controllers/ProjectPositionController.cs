@@ -48,6 +48,8 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody] ProjectPositionModel pos)
         {
             List<ServerError> errors = new List<ServerError>();

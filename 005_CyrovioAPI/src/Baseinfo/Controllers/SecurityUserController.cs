@@ -45,6 +45,8 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody]SecurityUserModel user)
         {
             List<ServerError> errors = new List<ServerError>();

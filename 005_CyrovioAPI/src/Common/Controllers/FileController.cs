@@ -13,6 +13,7 @@ using Cyrovio.Api.Common.Models;
 using Cyrovio.AttachFile.BusinessLayer;
 using Cyrovio.Common.BusinessLayer.File;
 using Cyrovio.Common.BusinessLayer.FileCenter;
+using Cyrovio.Common.BusinessLayer.Jwt;
 using Cyrovio.Common.BusinessLayer.SecurityManagement;
 using Cyrovio.Common.BusinessLayer.User;
 using Cyrovio.Common.Utils;
@@ -48,6 +49,8 @@ namespace Cyrovio.Api.Common.Controllers
 
         [HttpPost]
         [Route("api/files/upload/{ownerTypeID}/{docTitle}/{ownerID}/{entityID}")]
+        [JwtAuthentication]
+        [Authorize]
         public IHttpActionResult Upload(int ownerTypeID, string docTitle, int ownerID, string entityID)
         {
             var yearMonth = DateUtil.ToPersianDateTimeNoSign(DateTime.Now);

@@ -51,6 +51,8 @@ namespace Cyrovio.API.Common.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody] IDCModel idc)
         {
             var errors = new List<ServerError>();

@@ -44,6 +44,8 @@ namespace Cyrovio.Api.Contract.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody]ContractModel contract)
         {
             List<ServerError> errors = new List<ServerError>();

@@ -45,6 +45,8 @@ namespace Cyrovio.Api.Contract.Controllers
 
         }
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody]ContractGuarantyModel contractGuaranty)
         {
             List<ServerError> errors = new List<ServerError>();

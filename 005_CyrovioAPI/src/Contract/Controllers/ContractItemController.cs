@@ -46,6 +46,8 @@ namespace Cyrovio.Api.Contract.Controllers
 
         }
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody]ContractItemModel contractItem)
         {
             List<ServerError> errors = new List<ServerError>();

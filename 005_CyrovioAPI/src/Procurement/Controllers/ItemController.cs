@@ -56,6 +56,8 @@ namespace Cyrovio.Api.Procurement.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public System.Web.Http.Results.ResponseMessageResult Delete([FromBody] ItemModel item)
         {
             var serverErrors = new List<ServerError>();

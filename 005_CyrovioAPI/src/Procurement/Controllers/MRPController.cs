@@ -53,6 +53,8 @@ namespace Cyrovio.Api.Procurement.Controllers
 
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]MRPModel mrp)
         {
             var errors = new List<ServerError>();

@@ -47,6 +47,8 @@ namespace Cyrovio.Api.Procurement.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]MRPItemModel mrpItem)
         {
             List<ServerError> errors = new List<ServerError>();

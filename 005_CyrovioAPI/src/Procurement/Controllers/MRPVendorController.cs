@@ -46,6 +46,8 @@ namespace Cyrovio.Api.Procurement.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]MRPVendorModel mrpVendor)
         {
             List<ServerError> errors = new List<ServerError>();

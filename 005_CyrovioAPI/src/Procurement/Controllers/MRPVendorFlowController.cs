@@ -62,6 +62,8 @@ namespace Cyrovio.Api.Procurement.Controllers
 
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]MRPVendorFlowModel mrpVendor)
         {
 

@@ -51,6 +51,8 @@ namespace Cyrovio.Api.Procurement.Controllers
 
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]VendorModel vendor)
         {
             var errors = new List<ServerError>();

@@ -92,6 +92,8 @@ namespace Cyrovio.Api.Task.Controllers
 
 
   [HttpPost]
+  [JwtAuthentication]
+  [Authorize]
   public ResponseMessageResult Delete([FromBody]PlannedTaskModel task)
   {
    var serverErrors = new List<ServerError>();

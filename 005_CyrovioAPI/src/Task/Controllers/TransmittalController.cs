@@ -50,6 +50,8 @@ namespace Cyrovio.Api.Task.Controllers
 
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody] TransmittalModel transmittal)
         {
             List<ServerError> err = new List<ServerError>();

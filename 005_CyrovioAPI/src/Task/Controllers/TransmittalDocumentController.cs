@@ -60,6 +60,8 @@ namespace Cyrovio.Api.Task.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody] TransmittalDocumentModel transmittal)
         {
             List<ServerError> err = new List<ServerError>();

@@ -9,6 +9,7 @@ using System.Web.Http.Results;
 using Cyrovio.TimeAttendance.BusinessLayer;
 using Cyrovio.API.TimeAttendance.Models;
 using Cyrovio.Common.BusinessLayer.Exceptions;
+using Cyrovio.Common.BusinessLayer.Jwt;
 
 namespace Cyrovio.API.TimeAttendance.Controllers
 {
@@ -49,6 +50,8 @@ namespace Cyrovio.API.TimeAttendance.Controllers
         }
 
         [HttpPost]
+        [JwtAuthentication]
+        [Authorize]
         public ResponseMessageResult Delete([FromBody]ActivityModel activity)
         {
             var serverErrors = new List<ServerError>();

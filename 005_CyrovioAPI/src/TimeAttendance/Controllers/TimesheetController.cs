@@ -114,6 +114,8 @@ namespace Cyrovio.API.TimeAttendance.Controllers
         }
 
         [System.Web.Http.HttpPost]
+        [JwtAuthentication]
+        [System.Web.Http.Authorize]
         public ResponseMessageResult Delete([System.Web.Http.FromBody] TimesheetModel time)
         {
             List<ServerError> errors = new List<ServerError>();

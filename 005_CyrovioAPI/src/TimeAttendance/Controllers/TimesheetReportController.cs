@@ -16,6 +16,8 @@ using Cyrovio.TimeAttendance.BusinessLayer;
 namespace Cyrovio.Api.TimeAttendance.Controllers
 {
     [RoutePrefix("api/TimesheetReport")]
+    [JwtAuthentication]
+    [Authorize]
     public class TimesheetReportController : ApiController
     {
         [HttpPost]
