@@ -147,7 +147,7 @@ namespace Cyrovio.Task.BusinessLayer
             // yields null.
             var customerType = Context.VProjectCustomers.FirstOrDefault(c => c.CustomerID == customerId).CustomerType;
 
-            // Groups WBS rows by document short name; each row's due date is one planned issue.
+            // Groups WBS rows by document short name; each dated row is one planned issue.
             // Fields that take the first row assume all rows of a document share its WBS node,
             // class and weights.
             var q = Context.VWbsDocuments.Where(x=>x.ProjectID ==projectId).ToList()
@@ -166,7 +166,7 @@ namespace Cyrovio.Task.BusinessLayer
                  pct = 0,
                  planPct = 0,
                  docTitle = g.FirstOrDefault().doc_name,
-                 docPlanDates = g.OrderBy(x=>x.dueDate).Select(x=>x.dueDate.Value).ToList()
+                 docPlanDates = g.Where(x=>x.dueDate.HasValue).OrderBy(x=>x.dueDate).Select(x=>x.dueDate.Value).ToList()
 
              }).ToList();
 
