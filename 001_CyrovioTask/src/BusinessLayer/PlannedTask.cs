@@ -186,18 +186,17 @@ namespace Cyrovio.Task.BusinessLayer
         }
 
         /// <summary>
-        /// The getter unwraps TaskStatus.Value and the setter unwraps value.Value, so either side
-        /// throws on null even though the property is nullable.
+        /// Null when no status is stored; assigning null clears it.
         /// </summary>
         public PlannedTaskStatus? CurrentState
         {
             get
             {
-                return (PlannedTaskStatus?)(int)Entity.TaskStatus.Value;
+                return (PlannedTaskStatus?)Entity.TaskStatus;
             }
             set
             {
-                Entity.TaskStatus = (byte)value.Value;
+                Entity.TaskStatus = (byte?)value;
             }
         }
 
