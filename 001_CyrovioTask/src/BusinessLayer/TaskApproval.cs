@@ -141,7 +141,7 @@ namespace Cyrovio.Task.BusinessLayer
                 // Created once and cached, so later changes to Entity.TTask are not reflected.
                 if (taskInfo == null)
                 {
-                    var path = new Ref<int?>(() => Entity.TTask.ID, a => Entity.TTask.ID = a.Value);
+                    var path = new Ref<int?>(() => Entity.TaskID, a => Entity.TaskID = a.Value);
                     taskInfo = new RelationHandler<PlannedTask>(path, PlannedTask.Make(Context, Entity.TTask));
                 }
                 return taskInfo;

@@ -242,9 +242,9 @@ namespace Cyrovio.Task.BusinessLayer
                 // not picked up by this handler.
                 if (transmittal == null)
                 {
-                    // The getter reads Entity.TTransmittal.ID, so the navigation property must be
-                    // present when the path is read.
-                    var path = new Ref<int?>(() => Entity.TTransmittal.ID, a => Entity.TTransmittal.ID = a.Value);
+                    // The path reads and writes the TransmittalID column, so it works before the
+                    // navigation property is loaded.
+                    var path = new Ref<int?>(() => Entity.TransmittalID, a => Entity.TransmittalID = a.Value);
                     transmittal = new RelationHandler<Transmittal>(path, Transmittal.Make(Context, Entity.TTransmittal));
                 }
                 return transmittal;
