@@ -89,8 +89,8 @@ namespace Cyrovio.Task.BusinessLayer
 		// and runs its own database query.
 		var result = Context.TTasks.Where(x => x.ProjectID == projectId && x.TaskType == 2 && x.TaskStatus != 13);
 		var finalResult = new List<PlannedTask>();
-		// Results are concatenated per role without de-duplication. A user holding two roles that
-		// match the same task gets that task twice.
+		// Results are concatenated per role; a task that an earlier role already matched is not
+		// added again.
 		foreach (var role in roles)
 			{
 			var temp = new List<PlannedTask>();
@@ -167,7 +167,7 @@ namespace Cyrovio.Task.BusinessLayer
 				case 5:
 					break;
 				}
-			finalResult.AddRange(temp);
+			finalResult.AddRange(temp.Where(t => !finalResult.Any(f => f.ID == t.ID)));
 			}
 
 		return finalResult;
