@@ -58,7 +58,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
 
             SecurityManager mng = new SecurityManager();
             Customer mdl = mng.GetCustomerById(customer.id);
-            if (mdl.Remove())
+            if (mdl != null && mdl.Remove())
             {
                 return ResponseMessage(Request.CreateResponse(mdl.ID));
             }

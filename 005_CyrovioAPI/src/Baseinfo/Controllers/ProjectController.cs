@@ -72,7 +72,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
             var manager = new SecurityManager();
 
             Project projectModel = manager.GetProjectById(project.id);
-            if (projectModel.Remove())
+            if (projectModel != null && projectModel.Remove())
             {
                 return ResponseMessage(Request.CreateResponse(projectModel.ID));
             }

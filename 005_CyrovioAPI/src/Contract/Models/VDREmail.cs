@@ -97,9 +97,9 @@ namespace Cyrovio.Api.Contract.Models
                     case 6://return to vendor
                         users = commonManager.GetUsersByRoles((Guid)doc.VendorTransmittalInfo.DomainEntity.ContractInfo.DomainEntity.ProjectID, (int)Cyrovio.Common.BusinessLayer.Enums.EUserRole.DMM, doc.VPISInfo.DomainEntity.DesciplineID);
                         // State 6 notifies both the discipline's DMM users and all QC users; a
-                        // user who has both roles gets two emails.
+                        // user who has both roles gets one email.
                         var qc = commonManager.GetUsersByRoles((Guid)doc.VendorTransmittalInfo.DomainEntity.ContractInfo.DomainEntity.ProjectID, (int)Cyrovio.Common.BusinessLayer.Enums.EUserRole.QC, null);
-                        users.AddRange(qc);
+                        users.AddRange(qc.Where(q => !users.Any(d => d.ID == q.ID)));
                         SendEmail(users, doc, subject);
                         break;
                     case 7:

@@ -107,13 +107,15 @@ namespace Cyrovio.Api.Procurement.Models
                 }
             }
 
-            // Any stored file whose id is not in documentAttachs is marked for delete and removed.
+            // Any stored file whose id is not in documentAttachs is marked for delete and removed;
+            // a removal that fails makes the result false.
+            bool removed = true;
             attachFiles.Where(p => ! this.documentAttachs.Select(v => v.id).Contains(p.ID)).ToList().ForEach(p => {
                 p.State = Cyrovio.Common.BusinessLayer.States.Delete;
-                p.Remove();
+                removed &= p.Remove();
             });
 
-            return true;
+            return removed;
         }
     }
 }

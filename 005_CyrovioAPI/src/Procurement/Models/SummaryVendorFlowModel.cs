@@ -50,6 +50,7 @@ namespace Cyrovio.Api.Procurement.Models
             subject = entity.Subject;
             letterNo = entity.LetterNo;
             letterDate = entity.LetterDate;
+            parentId = entity.ParentID;
             description = entity.Description;
             // The vendor id is the MRP-vendor link id, not the vendor's own id, while the title
             // comes from the vendor record.

@@ -231,7 +231,8 @@ namespace Cyrovio.API.TimeAttendance.Controllers
                 timeSheet.ID = model.timeSheetId;
                 timeSheet.FillFromContext();
                 timeSheet.CurrentStatus = (TimesheetStatus)(int)model.status;
-                timeSheet.Save(ref errors);
+                if (!timeSheet.Save(ref errors))
+                    return ResponseMessage(Request.CreateResponse(HttpStatusCode.InternalServerError, new ErrorParser().MakeErrorMessages(errors)));
                 if (timeSheet.CurrentStatus != TimesheetStatus.Confirmed &&
                     timeSheet.CurrentStatus != TimesheetStatus.Closed)
                 {
