@@ -114,9 +114,7 @@ namespace Cyrovio.Procurement.BusinessLayer
         {
             get
             {
-                // An empty cached list is reloaded on each read, so pricings added only to the
-                // list are dropped while it is empty.
-                if (this.cbePricings == null || this.cbePricings.Count == 0)
+                if (this.cbePricings == null)
                 {
                     this.cbePricings = new List<CBEPricing>();
                     foreach (TCBEPricing child in Entity.TCBEPricings)
@@ -162,8 +160,7 @@ namespace Cyrovio.Procurement.BusinessLayer
             Entity.LastModifiedUserID = uid;
             Entity.LastModifiedDate = DateTime.Now;
 
-            // Add runs before delete; both read CBEPricings, which may reload from the entity when
-            // the list is empty.
+            // Add runs before delete; both read the cached CBEPricings list.
             this.AddToEntityCollection(Entity.TCBEPricings, (from child in CBEPricings select child).Cast<DomainEntity<ROSEDBProcurementEntities, TCBEPricing>>().ToList(), ref errors);
             this.DeleteFromEntityCollection(Entity.TCBEPricings, (from child in CBEPricings select child).Cast<DomainEntity<ROSEDBProcurementEntities, TCBEPricing>>().ToList(), ref errors);
         }

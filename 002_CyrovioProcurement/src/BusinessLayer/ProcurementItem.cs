@@ -94,9 +94,7 @@ namespace Cyrovio.Procurement.BusinessLayer
                 // setter, not by rebuilding this handler.
                 if (unitOfMeasureInfo == null)
                 {
-                    // The setter reads a.Value, so assigning a null through this reference throws
-                    // instead of clearing the unit.
-                    Ref<int?> r = new Ref<int?>(() => base.Entity.UnitOfMeasureID, (a) => base.Entity.UnitOfMeasureID = a.Value);
+                    Ref<int?> r = new Ref<int?>(() => base.Entity.UnitOfMeasureID, (a) => base.Entity.UnitOfMeasureID = a);
                     unitOfMeasureInfo = new RelationHandler<UnitOfMeasure>(r, UnitOfMeasure.Make(base.Context, base.Entity.TUnitOfMeasure));
                 }
                 return unitOfMeasureInfo;

@@ -116,9 +116,7 @@ namespace Cyrovio.Procurement.BusinessLayer
         {
             get
             {
-                // An empty cached list is rebuilt from the entity collection on every read, so
-                // rankings added only to the list are dropped while the list is still empty.
-                if (this.tbeRankings == null || this.tbeRankings.Count == 0)
+                if (this.tbeRankings == null)
                 {
                     this.tbeRankings = new List<TBERanking>();
                     foreach (TTBERanking child in Entity.TTBERankings)
@@ -166,8 +164,8 @@ namespace Cyrovio.Procurement.BusinessLayer
             Entity.LastModifiedUserID = uid;
             Entity.LastModifiedDate = DateTime.Now;
 
-            // Adds new rankings and then removes those missing from the list; both read
-            // TBERankings, which may reload from the entity when the list is empty.
+            // Adds new rankings and then removes those marked Deleted; both read the cached
+            // TBERankings list.
             this.AddToEntityCollection(Entity.TTBERankings, (from child in TBERankings select child).Cast<DomainEntity<ROSEDBProcurementEntities, TTBERanking>>().ToList(), ref errors);
             this.DeleteFromEntityCollection(Entity.TTBERankings, (from child in TBERankings select child).Cast<DomainEntity<ROSEDBProcurementEntities, TTBERanking>>().ToList(), ref errors);
         }

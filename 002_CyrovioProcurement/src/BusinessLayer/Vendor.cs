@@ -121,9 +121,7 @@ namespace Cyrovio.Procurement.BusinessLayer
         {
             get
             {
-                // An empty cached list is rebuilt on every read, so items added to an empty list
-                // from outside can be replaced by a fresh load from Entity.TVendorItems.
-                if (vendorItems == null || vendorItems.Count == 0)
+                if (vendorItems == null)
                 {
                     vendorItems = new List<VendorItem>();
                     foreach (var record in Entity.TVendorItems)
@@ -144,8 +142,7 @@ namespace Cyrovio.Procurement.BusinessLayer
             Entity.LastModifiedUserID = creatorId;
             Entity.LastModifiedDate = DateTime.Now;
             // Add runs before delete, and both compare Entity.TVendorItems against the current
-            // VendorItems list; reading VendorItems here loads the list from the entity if it is
-            // still empty.
+            // VendorItems list.
             AddToEntityCollection(Entity.TVendorItems, VendorItems.Cast<DomainEntity<ROSEDBProcurementEntities, TVendorItem>>().ToList(), ref errors);
             DeleteFromEntityCollection(Entity.TVendorItems, VendorItems.Cast<DomainEntity<ROSEDBProcurementEntities, TVendorItem>>().ToList(), ref errors);
 
