@@ -208,6 +208,8 @@ namespace Cyrovio.Tests
                 var plan = Assert.Single(host.PostOk("api/TimesheetReport/DisiplinePlanReport", new { startDate = first, endDate = first.AddMonths(1) })["data"]);
                 Assert.Equal("Refinery Mechanical", plan["project"] + " " + plan["discipline"]);
                 Assert.Equal(new[] { hours, 3m, 0m, 1.5m }, new[] { "planManHaur", "actualTaskTime", "actualActivityTime", "overTime" }.Select(k => (decimal)plan[k]));
+                // An entry that starts on the range's last day counts.
+                Assert.Equal(3m, (decimal)Assert.Single(host.PostOk("api/TimesheetReport/DisiplinePlanReport", new { startDate = first, endDate = day })["data"])["actualTaskTime"]);
                 var resources = host.GetOk("api/TimesheetReport/DisiplinePlanResourcesReport")["data"];
                 Assert.Equal(12, resources.Count());
                 Assert.Equal(hours, (decimal)resources.Single(r => (int)r["month"] == first.Month)["planManHaur"]);

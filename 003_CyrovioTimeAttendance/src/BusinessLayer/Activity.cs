@@ -233,9 +233,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
         {
             get
             {
-                // An empty cache is rebuilt from the entity each time, so items added to an empty
-                // list between reads are lost; add them after the first read.
-                if (sections == null || sections.Count==0)
+                if (sections == null)
                 {
                     sections = new List<SectionActivity>();
                     foreach (TSectionActivity i in Entity.TSectionActivities)

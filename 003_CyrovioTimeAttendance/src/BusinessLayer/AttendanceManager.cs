@@ -48,9 +48,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             }
             catch (Exception ex)
             {
-                // Any failure, including a database error, yields an empty list, so callers cannot
-                // tell "no records" from "query failed".
-                return Attendances;
+                throw;
 
             }
 
@@ -89,7 +87,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             }
             catch (Exception ex)
             {
-                return Attendances;
+                throw;
 
             }
         }

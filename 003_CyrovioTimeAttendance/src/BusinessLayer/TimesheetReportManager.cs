@@ -28,7 +28,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             return (from a in Context.VTimesheets.Where(x => (eventTypes.Count == 0 || eventTypes.Contains(x.EventType))
                                                                  && (!prjId.HasValue || x.ProjectID == prjId)
                                                                  && x.CreationUserID == userId
-                                                                 && ((x.StartDate >= start && x.EndDate < end) || (start > x.StartDate && start < x.EndDate) || (end > x.StartDate && end < x.EndDate))).ToList().OrderByDescending(x => x.StartDate)
+                                                                 && ((x.StartDate >= start && x.EndDate <= end) || (start > x.StartDate && start < x.EndDate) || (end > x.StartDate && end < x.EndDate))).ToList().OrderByDescending(x => x.StartDate)
                     select TimesheetReport.Make(Context, a)).ToList();
         }
 
@@ -73,11 +73,12 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             // Actual hours are taken from entries whose start day is within the range, with a
             // project, of type Overtime or of any type up to Task. Grouping happens in memory
             // because it runs on the mapped reports.
+            DateTime dayAfterEnd = end.Date.AddDays(1);
             var actual = (from after in
                               (from before in Context.VTimesheets.Where(x => (x.EventType <= (byte)EventTypes.Task
                                                                               || x.EventType == (byte)EventTypes.Overtime)
                                                                              && x.StartDate >= start.Date
-                                                                             && x.StartDate <= end.Date
+                                                                             && x.StartDate < dayAfterEnd
                                                                              && x.ProjectID != null).ToList()
                                select TimesheetReport.Make(Context, before))
                           group after by new { after.ProjectName, after.OrganizationRole } into g
