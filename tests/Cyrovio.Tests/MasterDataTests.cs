@@ -86,6 +86,11 @@ namespace Cyrovio.Tests
                 // A project that still has customers is deleted with them.
                 Assert.Equal(id, (int)host.PostOk("api/Project/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Project/GetSingle/" + id)["model"].Type);
+
+                // A project without a Primavera id is listed without one.
+                host.PostOk("api/Project/Post", new { projectName = "Pipeline", isActive = true });
+                Assert.Equal(JTokenType.Null, Assert.Single(host.GetOk("api/Project/AllProjects")["data"])["projectP3"].Type);
+                Assert.Empty(host.GetOk("api/Project/AllPrimaveraProjectIds")["data"]);
             }
         }
 

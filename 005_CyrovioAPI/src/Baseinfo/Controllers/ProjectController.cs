@@ -122,7 +122,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         public ResponseMessageResult AllPrimaveraProjectIds()
         {
             var manager = new SecurityManager();
-            var list = manager.GetActiveProjects().Select(e => new LookupValue { id = e.ProjectP3ID.Value, title = e.ProjectName }).OrderByDescending(p=>p.id).ToList();
+            var list = manager.GetActiveProjects().Where(e => e.ProjectP3ID.HasValue).Select(e => new LookupValue { id = e.ProjectP3ID.Value, title = e.ProjectName }).OrderByDescending(p=>p.id).ToList();
 
             var response = new ListResultModel<LookupValue>();
             response.data = list;

@@ -40,9 +40,8 @@ namespace Cyrovio.Api.Baseinfo.Models
             this.transmittalName = entity.TransmittalName;
             this.revisionPrefix = entity.RevisionPrefix;
             this.projectId = entity.ProjectID;
-            // ProjectP3ID is nullable and .Value throws when it is empty, so every project passed
-            // in must carry a P3 id.
-            this.projectP3 = new LookupValue() { id = entity.ProjectP3ID.Value };
+            // A project without a P3 id has no projectP3.
+            this.projectP3 = entity.ProjectP3ID.HasValue ? new LookupValue() { id = entity.ProjectP3ID.Value } : null;
             this.inPMISSystem = entity.InPMISSystem;
         }
     }
