@@ -148,6 +148,8 @@ namespace Cyrovio.Tests
                 host.PostOk("api/ProjectPosition/Post", new { id, project = new { id = projectGuid }, user = new { id = 1 }, position = new { id = 4 } });
                 var holder = Assert.Single(host.GetOk("api/ProjectPosition/ProjectPositionUsers/" + projectGuid + "/4")["data"]);
                 Assert.Equal(0, (int)holder["discipline"]["id"]);
+                // Posted back as it was read, the position stays without a discipline.
+                host.PostOk("api/ProjectPosition/Post", new { id, project = new { id = projectGuid }, user = new { id = 1 }, position = new { id = 4 }, discipline = holder["discipline"] });
                 Assert.Single(host.GetOk("api/ProjectPosition/AllProjectPositionUsers")["data"]);
 
                 // A position that does not exist is refused by the database.

@@ -45,9 +45,9 @@ namespace Cyrovio.Api.Baseinfo.Models
             var i = s.MakeProjectPositionInstance();
             i.ID = this.id;
             i.FillFromContext();
-            // Discipline stays optional: a missing lookup stores null, unlike position and user,
-            // which fall back to 0.
-            i.DisciplineID = discipline == null ? (int?)null : discipline.id;
+            // Discipline stays optional: a missing lookup, or the empty one sent for no discipline,
+            // stores null, unlike position and user, which fall back to 0.
+            i.DisciplineID = discipline == null || discipline.id == 0 ? (int?)null : discipline.id;
             i.PositionID = position == null ? 0 : position.id;
             // project has no null check, so a request without a project throws here.
             i.ProjectID = project.id;
