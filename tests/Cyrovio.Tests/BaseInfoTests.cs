@@ -76,6 +76,11 @@ namespace Cyrovio.Tests
                 Assert.Equal(new[] { "DOC-1 2.5 3 A REF-P6", "DOC-2 4 1.5 B REF-P6" },
                     documents.Select(d => $"{d["documentNo"]} {d["weight"]} {d["subWeight"]} {d["classDoc"]} {d["project"]}"));
 
+                // An empty subcontractor weight is stored as none; a weight that is not a number is reported and its row kept.
+                Assert.Equal(HttpStatusCode.OK, host.Upload("api/PMDocument/UpdateDocumentWeight/55", ("weights.xlsx", Sheet(new XSSFWorkbook(), "DOC-2", 5, null, "B"))).StatusCode);
+                Assert.Contains("DOC-1: the weight 'n/a' is not a number", ProgramHost.Json(host.Upload("api/PMDocument/UpdateDocumentWeight/55", ("weights.xlsx", Sheet(new XSSFWorkbook(), "DOC-1", 2, "n/a", "C")))).ToString());
+                Assert.Equal(new[] { "DOC-1 2.5 3 A", "DOC-2 5  B" }, host.GetOk("api/PMDocument/AllDocuments/55")["data"].Select(d => $"{d["documentNo"]} {d["weight"]} {d["subWeight"]} {d["classDoc"]}"));
+
                 var refused = host.Upload("api/PMDocument/UpdateDocumentWeight/55", ("weights.csv", new byte[] { 1 }));
                 Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
                 Assert.Contains("not supported", ProgramHost.Json(refused).ToString());
@@ -83,9 +88,10 @@ namespace Cyrovio.Tests
         }
 
         /// <summary>
-        /// A workbook of a header row and one document's weights, class and an unknown document.
+        /// A workbook of a header row and one document's weights, class and an unknown document; a
+        /// text subcontractor weight is written as text, a null one leaves its cell empty.
         /// </summary>
-        private static byte[] Sheet(IWorkbook workbook, string documentNo, double weight, double subcontractorWeight, string documentClass)
+        private static byte[] Sheet(IWorkbook workbook, string documentNo, double weight, object subcontractorWeight, string documentClass)
         {
             var sheet = workbook.CreateSheet("Weights");
             var header = sheet.CreateRow(0);
@@ -93,7 +99,8 @@ namespace Cyrovio.Tests
             var row = sheet.CreateRow(1);
             row.CreateCell(0).SetCellValue(documentNo);
             row.CreateCell(1).SetCellValue(weight);
-            row.CreateCell(2).SetCellValue(subcontractorWeight);
+            if (subcontractorWeight is string) row.CreateCell(2).SetCellValue((string)subcontractorWeight);
+            else if (subcontractorWeight != null) row.CreateCell(2).SetCellValue(System.Convert.ToDouble(subcontractorWeight));
             row.CreateCell(3).SetCellValue(documentClass);
             var unknown = sheet.CreateRow(2);
             unknown.CreateCell(0).SetCellValue("DOC-9");

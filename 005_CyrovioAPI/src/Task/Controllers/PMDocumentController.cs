@@ -69,16 +69,19 @@ namespace Cyrovio.Api.Task.Controllers
                         if (docNo != string.Empty)
                         {
                             PrimaveraDocument document = documents.FirstOrDefault(d => d.DocumentNo == docNo);
-                            if (document != null)
+                            double? weight, subcontractorWeight;
+                            if (document != null && ParseWeight(dataTable.Rows[i][1], docNo, errors, out weight) && ParseWeight(dataTable.Rows[i][2], docNo, errors, out subcontractorWeight))
                             {
-                                document.Weight = double.Parse(dataTable.Rows[i][1].ToString());
-                                document.SubcontractorWeight = double.Parse(dataTable.Rows[i][2].ToString());
+                                document.Weight = weight;
+                                document.SubcontractorWeight = subcontractorWeight;
                                 document.Class = dataTable.Rows[i][3].ToString(); ;
                                 document.State = Cyrovio.Common.BusinessLayer.States.Modified;
                                 document.Save(ref errors);
                             }
                         }
                     }
+                    if (errors.Count > 0)
+                        return ResponseMessage(Request.CreateResponse(HttpStatusCode.InternalServerError, new ErrorParser().MakeErrorMessages(errors)));
                 }
                 else
                     return ResponseMessage(Request.CreateResponse(HttpStatusCode.BadRequest, message));
@@ -90,6 +93,20 @@ namespace Cyrovio.Api.Task.Controllers
 
             message = "Excel file has been successfully uploaded";
             return ResponseMessage(Request.CreateResponse(HttpStatusCode.OK, message));
+        }
+
+        /// <summary>
+        /// Reads a weight cell: an empty cell is no weight; a cell that is not a number adds an
+        /// error and gives false.
+        /// </summary>
+        private static bool ParseWeight(object cell, string docNo, List<ServerError> errors, out double? weight)
+        {
+            double value;
+            bool empty = string.IsNullOrWhiteSpace(cell.ToString());
+            weight = double.TryParse(cell.ToString(), out value) ? value : (double?)null;
+            if (weight == null && !empty)
+                errors.Add(new ServerError { Message = docNo + ": the weight '" + cell + "' is not a number" });
+            return weight != null || empty;
         }
 
         /// <summary>
