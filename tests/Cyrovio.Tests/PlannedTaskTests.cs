@@ -111,6 +111,10 @@ namespace Cyrovio.Tests
                 // The next task takes the freed id and none of the deleted one's files.
                 Assert.Equal(id, (int)host.PostOk("api/PlannedTask/Post", new { documentNo = "DOC-1", projectId = project, disciplineId = 2, priority = new { id = 2 }, currentState = 1 }));
                 Assert.Empty(stored()["fileAttachs"]);
+                // A task of a discipline without task-bank users is submitted with a comment.
+                var electrical = (int)host.PostOk("api/PlannedTask/Post", new { documentNo = "DOC-3", projectId = project, disciplineId = 3, priority = new { id = 2 }, currentState = 1 });
+                host.PostOk("api/PlannedTask/ChangeState", new { entityId = electrical, flowState = 10, comment = "No remarks" });
+                host.PostOk("api/PlannedTask/ChangeState", new { entityId = electrical, flowState = 12 });
             }
         }
     }

@@ -163,10 +163,11 @@ namespace Cyrovio.Api.Task.Models
 
                         if (firstState != null || replyState != null)
                         {
-                            // Takes only the first task-bank user; if the list is empty a null is
-                            // added and later dereferenced.
+                            // Takes only the first task-bank user; if the list is empty nobody is
+                            // added.
                             var engineerSubmitter = commonManager.GetUsersByRoles(myTask.ProjectID.Value, (int)DefaultWorkFlowUserRole.TaskBank, myTask.DisciplineID).FirstOrDefault();
-                            userEmailList.Add(engineerSubmitter);
+                            if (engineerSubmitter != null)
+                                userEmailList.Add(engineerSubmitter);
 
                             var expertState = myState.LastOrDefault(x => x.ExpertUserID != null);
                             if (expertState != null)
