@@ -172,6 +172,13 @@ namespace Cyrovio.Tests
                 Assert.Equal(8, (int)Assert.Single(host.PostOk("api/Timesheet/GetAllRequests", new { month.year, month.month })["data"])["currentStatus"]);
                 // A confirmation mails nobody.
                 Assert.Single(Directory.GetFiles(mailFolder, "*.eml"));
+
+                // Requests under a project where John holds no role, or under a role he does not hold, go to his parent unit too.
+                var project = (string)host.GetOk("api/Project/GetSingle/" + (int)host.PostOk("api/Project/Post", new { projectName = "Refinery", isActive = true }))["model"]["projectId"];
+                host.SignIn("jdoe", "secret");
+                host.PostOk("api/Timesheet/Post", new { title = "Site visit", start = DateTime.Today.AddHours(13), end = DateTime.Today.AddHours(14), eventType = 4, currentStatus = 1, projectId = project, organizationRoleId = 2, isAllDay = false });
+                host.PostOk("api/Timesheet/Post", new { title = "Cable review", start = DateTime.Today.AddHours(14), end = DateTime.Today.AddHours(15), eventType = 4, currentStatus = 1, organizationRoleId = 3, isAllDay = false });
+                Assert.Equal(3, Directory.GetFiles(mailFolder, "*.eml").Count(f => File.ReadAllText(f).Contains("To: admin@localhost")));
             }
         }
 

@@ -57,14 +57,14 @@ namespace Cyrovio.API.TimeSheet.Models
                     {
                         // When the submitter holds several roles in the project, the highest
                         // PositionID wins. If the submitter has no role in it, role is null and
-                        // the switch below throws.
+                        // the switch below takes its default branch.
                         var role = secMgr
                             .GetUserProjectRoles(timesheet.CreationUserID)
                             .Where(p => p.ProjectID == timesheet.ProjectID.Value)
                             .OrderByDescending(x => x.PositionID)
                             .FirstOrDefault();
 
-                        switch (role.PositionID)
+                        switch (role?.PositionID)
                         {
                             case (int)Position.Expert:
                                 // Experts go to the project coordinators of the same organisation
@@ -100,8 +100,8 @@ namespace Cyrovio.API.TimeSheet.Models
                                 break;
 
                             default:
-                                // Any other project position goes up the organisation tree to the
-                                // parent unit's users.
+                                // Any other project position, or none, goes up the organisation
+                                // tree to the parent unit's users.
                                 users = secMgr.GetParentOrganizationUser(timesheet.CreationUserID);
                                 timesheet.ApprovePosition = Position.DisciplineHead;
                                 break;
@@ -111,9 +111,9 @@ namespace Cyrovio.API.TimeSheet.Models
                     else
                     {
                         // With no project, an Expert goes to the discipline head of the
-                        // timesheet's organisation role and anyone else to the parent unit. A null
-                        // postion throws here.
-                        if (postion.PositionID == (int)Position.Expert)
+                        // timesheet's organisation role and anyone else, including a submitter
+                        // without a position in that role, to the parent unit.
+                        if (postion?.PositionID == (int)Position.Expert)
                         {
                             users = secMgr.GetDisciplineHeadUser(timesheet.OrganizationRoleID);
                             timesheet.ApprovePosition = Position.RoleHead;
