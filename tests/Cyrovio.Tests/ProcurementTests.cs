@@ -327,6 +327,10 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
                 Assert.Contains("Subject is required", ProgramHost.Json(refused).Select(m => (string)m));
 
+                // The answer names no expert: its second assessment mails nobody.
+                host.PostOk("api/MRPVendorFlow/ChangeState", new { entityId = answer, flowState = 23, comment = "Assessed" }); // ANQAssessement2
+                Assert.Single(Directory.GetFiles(mailFolder, "*.eml"));
+
                 Assert.Equal(answer, (int)host.PostOk("api/MRPVendorFlow/Delete", new { id = answer }));
                 Assert.Equal("AC-001", (string)Assert.Single(host.GetOk("api/MRPVendorFlow/GetMRTVendorFlow/" + mrpVendor)["data"])["letterNo"]);
             }

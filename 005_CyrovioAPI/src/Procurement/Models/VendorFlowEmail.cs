@@ -62,8 +62,11 @@ namespace Cyrovio.Api.Procurement.Models
                     UserManager mgrUser9 = new UserManager();
                     User teamLeader9 = mgrUser9.MakeUserInstance();
                     // Uses the newest flow that names an expert user, which can be an earlier
-                    // stage than the latest.
-                    teamLeader9.ID = flows.FirstOrDefault(x => x.ExpertUserID !=null).ExpertUserID.Value;
+                    // stage than the latest; when no flow names one, nothing is sent.
+                    var expertFlow = flows.FirstOrDefault(x => x.ExpertUserID != null);
+                    if (expertFlow == null)
+                        break;
+                    teamLeader9.ID = expertFlow.ExpertUserID.Value;
                     teamLeader9.FillFromContext();
                     users.Add(teamLeader9);
                     SendEmail(users, vendorFlow, subject);
