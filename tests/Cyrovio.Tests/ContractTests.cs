@@ -210,6 +210,9 @@ namespace Cyrovio.Tests
                 Assert.Contains("To: admin@localhost", sent);
                 Assert.Contains("Subject: Refinery - VD-001 - GA drawing", sent);
                 Assert.True((bool)host.GetOk("api/VendorTransmittal/GetSingle/" + id)["model"]["hasDocument"]);
+                // Put at another state before any review step: saved, and nobody is mailed.
+                host.PostOk("api/VendorTransmittalDoc/Post", new { id = documentId, vendorTransmittalId = id, vpis = new { id = vpis }, sheetNo = 1, revision = "1", currentState = 2, purposeOfIssue = new { id = 1 }, fileAttachs = new[] { new { fileName = "ga-1.pdf", path = "api/files/get/ga-1", fileSize = 12 } } });
+                Assert.Single(mails());
 
                 // A transmittal that still has documents cannot be deleted.
                 Assert.Equal(HttpStatusCode.InternalServerError, host.Post("api/VendorTransmittal/Delete", new { id }).StatusCode);

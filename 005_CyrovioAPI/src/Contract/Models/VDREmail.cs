@@ -39,15 +39,14 @@ namespace Cyrovio.Api.Contract.Models
       
 
             // A document with no steps yet and state 0 goes to the DMM users of its discipline. If
-            // there are no steps but the state is not 0, flowStatus is null when the switch reads
-            // it.
+            // there are no steps but the state is not 0, no email is sent.
             if (flowStatus == null && doc.CurrentState == 0)
             {
                 //to dmm
                 users = commonManager.GetUsersByRoles((Guid)doc.VendorTransmittalInfo.DomainEntity.ContractInfo.DomainEntity.ProjectID, (int)Cyrovio.Common.BusinessLayer.Enums.EUserRole.DMM, doc.VPISInfo.DomainEntity.DesciplineID);
                 SendEmail(users, doc, subject);
             }
-            else
+            else if (flowStatus != null)
             {
                 // Any state value not handled below sends no email.
                 switch (flowStatus.FlowState)
@@ -74,9 +73,12 @@ namespace Cyrovio.Api.Contract.Models
                     case 9:
                         var u = new UserManager();
                         var chief = u.MakeUserInstance();
-                        // State 9 emails the expert from the newest step that has one assigned. It
-                        // throws if no step in the history has an expert.
-                        chief.ID =(int) offerflowStatuses.FirstOrDefault(x => x.ExpertUserID.HasValue).ExpertUserID;
+                        // State 9 emails the expert from the newest step that has one assigned. If
+                        // no step in the history has an expert, nothing is sent.
+                        var expertStatus = offerflowStatuses.FirstOrDefault(x => x.ExpertUserID.HasValue);
+                        if (expertStatus == null)
+                            break;
+                        chief.ID =(int) expertStatus.ExpertUserID;
                         chief.FillFromContext();
                         users.Add(chief);
                         SendEmail(users, doc, subject);
