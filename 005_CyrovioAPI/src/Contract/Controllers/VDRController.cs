@@ -42,7 +42,8 @@ namespace Cyrovio.Api.Contract.Controllers
                 vTransmittal.ID = approval.entityId;
                 vTransmittal.FillFromContext();
                 vTransmittal.CurrentState = approval.flowState;
-                vTransmittal.Save(ref errors);
+                if (!vTransmittal.Save(ref errors))
+                    return ResponseMessage(Request.CreateResponse(HttpStatusCode.InternalServerError, new ErrorParser().MakeErrorMessages(errors)));
 
                 if (approval.flowState != 8)
                 {

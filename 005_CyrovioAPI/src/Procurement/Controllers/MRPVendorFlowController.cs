@@ -130,7 +130,8 @@ namespace Cyrovio.Api.Procurement.Controllers
                 flow.ID = approval.entityId;
                 flow.FillFromContext();
                 flow.CurrentState = (VendorFlowState)approval.flowState;
-                flow.Save(ref errs);
+                if (!flow.Save(ref errs))
+                    return ResponseMessage(Request.CreateResponse(HttpStatusCode.InternalServerError, new ErrorParser().MakeErrorMessages(errs)));
                 if (approval.flowState != (int)VendorFlowState.VendorsOffersQualified)
                 {
                     //Send Email

@@ -136,7 +136,8 @@ namespace Cyrovio.Api.Task.Controllers
 
     plannedTask.CurrentState = (PlannedTaskStatus)approval.flowState;
 
-    plannedTask.Save(ref serverErrors);
+    if (!plannedTask.Save(ref serverErrors))
+     return ResponseMessage(Request.CreateResponse(HttpStatusCode.InternalServerError, new ErrorParser().MakeErrorMessages(serverErrors)));
 
 
     if (approval.flowState != (byte)PlannedTaskStatus.Report )
