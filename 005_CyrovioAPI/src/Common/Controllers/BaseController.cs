@@ -11,7 +11,7 @@ namespace Cyrovio.Api.Common.Controllers
     {
         protected abstract System.Web.Http.Results.ResponseMessageResult makeGetSingleResponse(int id);
 
-        [Route("/{id}")]
+        [Route("{id}")]
         public System.Web.Http.Results.ResponseMessageResult GetSingle(int id)
         {
             return makeGetSingleResponse(id);
