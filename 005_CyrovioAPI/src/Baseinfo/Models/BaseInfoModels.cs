@@ -62,7 +62,7 @@ namespace Cyrovio.Api.Baseinfo.Models
             c.ContactName = contactName;
             c.CustomerID = customerId;
             c.Tel = tel;
-            c.CustomerTypeID = customerType.id;
+            c.CustomerTypeID = customerType == null ? Guid.Empty : customerType.id;
 
             return c;
         }

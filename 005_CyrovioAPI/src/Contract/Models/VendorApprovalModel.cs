@@ -55,6 +55,8 @@ namespace Cyrovio.Api.Contract.Models
             AttachFileManager attachManager = new AttachFileManager();
             base.FillFromDomainEntity(entity);
 
+            entityId = entity.EntityID;
+            entityType = entity.EntityType;
             comment = entity.Comment;
             flowState = entity.FlowState;
             creationUser = entity.CreationUser;

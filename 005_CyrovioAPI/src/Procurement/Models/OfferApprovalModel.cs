@@ -43,6 +43,8 @@ namespace Cyrovio.Api.Procurement.Models
         {
             AttachFileManager afm = new AttachFileManager();
             base.FillFromDomainEntity(entity);
+            entityId = entity.EntityID;
+            entityType = entity.EntityType;
             comment = entity.Comment;
             flowState = entity.FlowState;
             creationUser = entity.CreationUser;

@@ -194,7 +194,7 @@ namespace Cyrovio.API.TimeAttendance.Controllers
             }
             else
             {
-                var hour = heightSpan.Hours.ToString();
+                var hour = ((int)heightSpan.TotalHours).ToString();
                 var min = heightSpan.Minutes.ToString();
 
                 if (heightSpan.Minutes.ToString().Length == 1)
@@ -202,9 +202,9 @@ namespace Cyrovio.API.TimeAttendance.Controllers
                     min = "0" + heightSpan.Minutes.ToString();
                 }
 
-                if (heightSpan.Hours.ToString().Length == 1)
+                if (hour.Length == 1)
                 {
-                    hour = "0" + heightSpan.Hours.ToString();
+                    hour = "0" + hour;
                 }
 
                 date = hour + ":" + min;

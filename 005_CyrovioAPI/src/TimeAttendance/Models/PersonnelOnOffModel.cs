@@ -36,6 +36,7 @@ namespace Cyrovio.Api.TimeAttendance.Models
         {
             id = entity.ID;
             personnelCode = entity.PersonnelCode;
+            userDate = entity.UserDate;
             fullName = entity.FullName;
             lastTime = entity.UserTimes.LastOrDefault();
             inOut = entity.UserTimes.Count % 2 == 0 ? false : true;
