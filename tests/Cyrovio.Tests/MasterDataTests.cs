@@ -90,6 +90,11 @@ namespace Cyrovio.Tests
                 Assert.Equal(HttpStatusCode.Unauthorized, host.Anonymous("api/Project/Delete", new { id }));
                 Assert.Equal(id, (int)host.PostOk("api/Project/Delete", new { id }));
                 Assert.Equal(JTokenType.Null, host.GetOk("api/Project/GetSingle/" + id)["model"].Type);
+
+                // A project without a Primavera id is listed without one.
+                host.PostOk("api/Project/Post", new { projectName = "Pipeline", isActive = true });
+                Assert.Equal(JTokenType.Null, Assert.Single(host.GetOk("api/Project/AllProjects")["data"])["projectP3"].Type);
+                Assert.Empty(host.GetOk("api/Project/AllPrimaveraProjectIds")["data"]);
             }
         }
 
@@ -148,6 +153,8 @@ namespace Cyrovio.Tests
                 host.PostOk("api/ProjectPosition/Post", new { id, project = new { id = projectGuid }, user = new { id = 1 }, position = new { id = 4 } });
                 var holder = Assert.Single(host.GetOk("api/ProjectPosition/ProjectPositionUsers/" + projectGuid + "/4")["data"]);
                 Assert.Equal(0, (int)holder["discipline"]["id"]);
+                // Posted back as it was read, the position stays without a discipline.
+                host.PostOk("api/ProjectPosition/Post", new { id, project = new { id = projectGuid }, user = new { id = 1 }, position = new { id = 4 }, discipline = holder["discipline"] });
                 Assert.Single(host.GetOk("api/ProjectPosition/AllProjectPositionUsers")["data"]);
 
                 // A position that does not exist is refused by the database.
