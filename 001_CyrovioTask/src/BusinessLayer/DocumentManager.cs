@@ -55,20 +55,18 @@ namespace Cyrovio.Task.BusinessLayer
 
         public List<PlannedTask> GetTaskApprovedDocumernts(Guid projectId,Guid clientId)
         {
-            var tasks = Context.TTasks.Where(x => x.ProjectID == projectId && x.TaskType==(int)TaskTypes.Document &&
+            return Context.TTasks.Where(x => x.ProjectID == projectId && x.TaskType==(int)TaskTypes.Document &&
             x.TaskStatus != (int)TaskState.Deleted &&
             x.TTransmittalDocuments.Any(d=>d.TTransmittal.CustomerID ==clientId)).ToList().Select(a => PlannedTask.Make(Context, a)).OrderBy(x=>x.wbsShortName).ToList();
-
-            return tasks;
         }
 
         public List<LookupEntity> GetPurposeOfIssues(int type)
         {
-            int tt = (int)PurposeOfIssueType.Approval;
+            int purposeOfIssueType = (int)PurposeOfIssueType.Approval;
             if(type == (int)TransmittalType.Issue || type == (int)TransmittalType.SupplierIssue)
-                tt = (int)PurposeOfIssueType.Issue;
+                purposeOfIssueType = (int)PurposeOfIssueType.Issue;
 
-           return Context.TPurposeOfIssues.Where(x=>x.Type==tt).ToList().Select(a=> new LookupEntity { ID = a.ID, Title = a.Title }).ToList();
+           return Context.TPurposeOfIssues.Where(x=>x.Type==purposeOfIssueType).ToList().Select(a=> new LookupEntity { ID = a.ID, Title = a.Title }).ToList();
 
         }
 
@@ -84,7 +82,6 @@ namespace Cyrovio.Task.BusinessLayer
         /// </summary>
         public List<WBSTreeNode> CalculatePCTDocuments(Guid projectId, Guid customerId, DateTime? date)
         {
-            var pctConditions = Context.TPCTLevels.Where(x => x.ProjectID == projectId && x.CustomerID == customerId).ToList();
             // Rows are grouped by class and document number, so one document sent under several
             // transmittals yields one record; Max picks a single discipline and category name if
             // rows differ.
@@ -131,8 +128,7 @@ namespace Cyrovio.Task.BusinessLayer
                     return doc;
                 }).ToList();
 
-            List<WBSTreeNode> result= MergeDocumentPCT(documents, projectId, customerId, date);
-            return result;
+            return MergeDocumentPCT(documents, projectId, customerId, date);
         }
 
         private List<WBSTreeNode> MergeDocumentPCT(List<DocumentPCT> documents, Guid projectId, Guid customerId, DateTime? date)
@@ -252,9 +248,7 @@ namespace Cyrovio.Task.BusinessLayer
 
            
             var tree = TreeBuilder.BuildWBSTree(nodes);
-            var result = TreeBuilder.FlatWBSTree(tree);
-
-            return result;
+            return TreeBuilder.FlatWBSTree(tree);
         }
     }
 }

@@ -40,8 +40,8 @@ namespace Cyrovio.Task.BusinessLayer
         {
             if (entity == null)
                 return null;
-            PlannedTask dlgt = new PlannedTask(context, entity, entityProp);
-            return dlgt.Entity == null ? null : dlgt;
+            PlannedTask plannedTask = new PlannedTask(context, entity, entityProp);
+            return plannedTask.Entity == null ? null : plannedTask;
         }
 
         /// <summary>

@@ -26,8 +26,7 @@ namespace Cyrovio.Task.BusinessLayer
         internal static new TaskApproval Make(ROSEDBTaskEntities context)
         {
 
-            var manager = new TaskApproval(context, null, null);
-            return manager;
+            return new TaskApproval(context, null, null);
         }
 
         /// <summary>

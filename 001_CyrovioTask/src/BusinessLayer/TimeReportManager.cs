@@ -31,15 +31,11 @@ namespace Cyrovio.Task.BusinessLayer
         /// </summary>
         public object PlannedTimeReport(List<int> ProjectIds)
         {
-            // This value is never read.
-            var re = DateTime.Now;
-
             var query = Context.VPlannedTimeReports.Where(x => ProjectIds.Contains((int)x.ProjectP3ID));
 
             // Grouping keys on discipline and project name together; same-named projects merge
             // into one group.
-            var tt = query.GroupBy(x => new { x.Discipline, x.ProjectName }).Select(grp => new { Discipline = grp.Key.Discipline, Project = (string)grp.Key.ProjectName, TimeList = grp.Select(t => new { t.StartDate, t.EndDate, t.PlanManHour }) }).ToList(); 
-            return tt;
+            return query.GroupBy(x => new { x.Discipline, x.ProjectName }).Select(grp => new { Discipline = grp.Key.Discipline, Project = grp.Key.ProjectName, TimeList = grp.Select(t => new { t.StartDate, t.EndDate, t.PlanManHour }) }).ToList();
         }
         #endregion
         #endregion

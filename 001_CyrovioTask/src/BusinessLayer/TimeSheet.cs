@@ -14,7 +14,7 @@ namespace Cyrovio.Task.BusinessLayer
             : base(context, (entity == null) ? new Cyrovio.Task.DataAccessLayer.v007GetAllTimeSheets() : entity, entityPropName)
         {
         }
-        #region Vakif2
+        #region Factories
 
         internal static TimeSheet Make(ROSEDBTaskEntities context)
         {

@@ -36,8 +36,8 @@ namespace Cyrovio.Task.BusinessLayer
         {
             if (entity == null)
                 return null;
-            Transmittal dlgt = new Transmittal(context, entity, entityProp);
-            return dlgt.Entity == null ? null : dlgt;
+            Transmittal transmittal = new Transmittal(context, entity, entityProp);
+            return transmittal.Entity == null ? null : transmittal;
         }
 
         /// <summary>

@@ -34,8 +34,7 @@ namespace Cyrovio.Task.BusinessLayer
         /// </summary>
         internal static new TransmittalDocument Make(ROSEDBTaskEntities context)
         {
-            var manager = new TransmittalDocument(context, null, null);
-            return manager;
+            return new TransmittalDocument(context, null, null);
         }
 
         /// <summary>

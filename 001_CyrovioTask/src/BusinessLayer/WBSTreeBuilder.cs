@@ -106,8 +106,7 @@ namespace Cyrovio.Task.BusinessLayer
         public static IEnumerable<WBSTreeNode> FetchChildren(WBSTreeNode root, List<WBSTreeNode> nodes)
         {
             // Nodes with a null parentId never match, so they are never attached as children.
-            var children = nodes.Where(n => n.parentId == root.id && n.parentId != null);
-            return children;
+            return nodes.Where(n => n.parentId == root.id && n.parentId != null);
         }
 
         public static void RemoveChildren(this WBSTreeNode root, List<WBSTreeNode> nodes)
