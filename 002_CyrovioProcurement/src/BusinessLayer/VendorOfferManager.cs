@@ -32,7 +32,7 @@ namespace Cyrovio.Procurement.BusinessLayer
 				Id = a.ID,
 				Vendor = a.TVendor.Name,
 				IsQualified = rankings.FirstOrDefault(t => t.MRPVendorID == a.ID)?.IsQualified,
-				IsDecline = flows.Where(x => x.MRPVendorID == a.ID).Any(x => x.VendorFlowStatus == 2 && x.VendorFlowStatus.HasValue),
+				IsDecline = flows.Where(x => x.MRPVendorID == a.ID).Any(x => x.VendorFlowStatus == (int)VendorFlowStatus.Declined && x.VendorFlowStatus.HasValue),
 				CorespondenceType = flows.Where(x => x.MRPVendorID == a.ID).OrderByDescending(x => x.ID).FirstOrDefault()?.CorrespondenceType,
 				Direction = flows.Where(x => x.MRPVendorID == a.ID).OrderByDescending(x => x.ID).FirstOrDefault()?.Direction,
 				LetterDate = flows.Where(x => x.MRPVendorID == a.ID).OrderByDescending(x => x.ID).FirstOrDefault()?.LetterDate,
@@ -51,38 +51,38 @@ namespace Cyrovio.Procurement.BusinessLayer
 			foreach (var role in roles)
 				switch (role.PositionID)
 				{
-					case 4:
+					case (int)Position.Expert:
 						var flowStates = Context.TApprovalFlows.Where(x => x.EntityType == (int)EntityType.TMRPVendorFlow);
 						var user = UserManager.GetCurrentUser();
 						// Expert review items go only to the user named on the newest approval
 						// step that has an expert set for that flow.
-						var list = q.Where(x => x.TMRPVendor.TMRP.DeciplineID == role.DisciplineID && (x.CurrentState == (int)VendorFlowStates.NeedExportExpertReview || x.CurrentState == (int)VendorFlowStates.NeedImportExpertReview)
+						var expertFlows = q.Where(x => x.TMRPVendor.TMRP.DeciplineID == role.DisciplineID && (x.CurrentState == (int)VendorFlowStates.NeedExportExpertReview || x.CurrentState == (int)VendorFlowStates.NeedImportExpertReview)
 											   && flowStates.Where(s => s.EntityID == x.ID && s.ExpertUserID.HasValue)
 															.OrderByDescending(s => s.ID).FirstOrDefault().ExpertUserID == user.ID
 											   ).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
-						current.AddRange(list);
+						current.AddRange(expertFlows);
 						break;
 					case 7://کاربر 
 						// Loaded to memory first because the None-state check below needs every
 						// flow of the discipline to see whether a flow already has a child reply.
 						var vendorFlows = q.Where(x => x.TMRPVendor.TMRP.DeciplineID == role.DisciplineID).ToList();
-						var list7 = vendorFlows.Where(x => x.CurrentState == (int)VendorFlowStates.CheckedAdminExportDocument || x.CurrentState == (int)VendorFlowStates.NeedExportExpertReview
+						var userFlows = vendorFlows.Where(x => x.CurrentState == (int)VendorFlowStates.CheckedAdminExportDocument || x.CurrentState == (int)VendorFlowStates.NeedExportExpertReview
 																|| x.CurrentState == (int)VendorFlowStates.ExpertReject || x.CurrentState == (int)VendorFlowStates.RejectOrAcceptByCompetitor
 																|| (x.CurrentState == (int)VendorFlowStates.None && !vendorFlows.Any(v => v.ParentID == x.ID)))
 																										.OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
-						current.AddRange(list7);
+						current.AddRange(userFlows);
 						break;
 					case 8://ادمین 
-						var list3 = q.Where(x => x.CurrentState == (int)VendorFlowStates.ExpertApproved).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
-						current.AddRange(list3);
+						var adminFlows = q.Where(x => x.CurrentState == (int)VendorFlowStates.ExpertApproved).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
+						current.AddRange(adminFlows);
 						break;
 					case 20://بازبین 
-						var list4 = q.Where(x => x.CurrentState == (int)VendorFlowStates.UserReject).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
-						current.AddRange(list4);
+						var reviewerFlows = q.Where(x => x.CurrentState == (int)VendorFlowStates.UserReject).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
+						current.AddRange(reviewerFlows);
 						break;
 					case 18://پشتیبان ادمین 
-						var list5 = q.Where(x => x.CurrentState == (int)VendorFlowStates.UserApproved).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
-						current.AddRange(list5);
+						var adminSupportFlows = q.Where(x => x.CurrentState == (int)VendorFlowStates.UserApproved).OrderByDescending(x => x.CreationDate).ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
+						current.AddRange(adminSupportFlows);
 						break;
 					case 5:
 					case 6:
@@ -100,11 +100,10 @@ namespace Cyrovio.Procurement.BusinessLayer
 		{
 			// Keeps incoming letters plus outgoing ones that have no child flows; an empty
 			// discipline list means every discipline.
-			List<MRPVendorFlow> vendorFlows = Context.TMRPVendorFlows.Where(x => x.TMRPVendor.TMRP.ProjectID == projectId
+			return Context.TMRPVendorFlows.Where(x => x.TMRPVendor.TMRP.ProjectID == projectId
 				&& (!x.Direction || x.TMRPVendorFlows1.Count == 0)
 				&& (disciplinIds.Count == 0 || disciplinIds.Contains(x.TMRPVendor.TMRP.DeciplineID)))
 				.ToList().Select(a => MRPVendorFlow.Make(Context, a)).ToList();
-			return vendorFlows;
 		}
 
 
@@ -112,8 +111,8 @@ namespace Cyrovio.Procurement.BusinessLayer
 		{
 
 
-			var cw = new CommonManager();
-			Project project = cw.GetProjectByParentId(projectId);
+			var commonManager = new CommonManager();
+			Project project = commonManager.GetProjectByParentId(projectId);
 
 			// Plan rows per document are sorted by due date and read by position: one or two rows
 			// give only planTc0, three add planTc1, four fill all slots including planTBE; any
