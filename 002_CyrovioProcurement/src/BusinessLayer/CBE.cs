@@ -28,8 +28,7 @@ namespace Cyrovio.Procurement.BusinessLayer
         #region Public static methods
         internal static CBE Make(ROSEDBProcurementEntities context)
         {
-            CBE instance = new CBE(context, null);
-            return instance;
+            return new CBE(context, null);
         }
         /// <summary>
         /// Returns null when no entity is given, so callers can tell "not found" from "new".

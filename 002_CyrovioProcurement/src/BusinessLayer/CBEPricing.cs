@@ -76,8 +76,8 @@ namespace Cyrovio.Procurement.BusinessLayer
                 if (vendorInfo == null && Entity.TMRPVendor != null)
                 {
                     // Writes go to the MRP vendor's VendorID; a null value throws on .Value.
-                    Ref<int?> mrpRef = new Ref<int?>(() => Entity.TMRPVendor.VendorID, (a) => Entity.TMRPVendor.VendorID = a.Value);
-                    vendorInfo = new RelationHandler<Vendor>(mrpRef, Vendor.Make(this.Context, Entity.TMRPVendor.TVendor));
+                    Ref<int?> vendorRef = new Ref<int?>(() => Entity.TMRPVendor.VendorID, (a) => Entity.TMRPVendor.VendorID = a.Value);
+                    vendorInfo = new RelationHandler<Vendor>(vendorRef, Vendor.Make(this.Context, Entity.TMRPVendor.TVendor));
                 }
                 return vendorInfo;
             }
@@ -135,8 +135,8 @@ namespace Cyrovio.Procurement.BusinessLayer
                 // Built once and cached, so a later change of TCBE is not reflected.
                 if (cbeInfo == null)
                 {
-                    Ref<int?> mrpRef = new Ref<int?>(() => Entity.CBEID, (a) => Entity.CBEID = a.Value);
-                    cbeInfo = new RelationHandler<CBE>(mrpRef, CBE.Make(this.Context, Entity.TCBE));
+                    Ref<int?> cbeRef = new Ref<int?>(() => Entity.CBEID, (a) => Entity.CBEID = a.Value);
+                    cbeInfo = new RelationHandler<CBE>(cbeRef, CBE.Make(this.Context, Entity.TCBE));
                 }
                 return cbeInfo;
             }

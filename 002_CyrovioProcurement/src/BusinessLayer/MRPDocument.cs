@@ -19,8 +19,7 @@ namespace Cyrovio.Procurement.BusinessLayer {
         public MRPDocument(ROSEDBProcurementEntities context, IEntity entity, String entityPropName = null) : base(context, entity ?? new TMRPDocument(), entityPropName) {
         }
         internal static MRPDocument Make(ROSEDBProcurementEntities context) {
-            var ret = new MRPDocument(context, null);
-            return ret;
+            return new MRPDocument(context, null);
         }
 
         /// <summary>

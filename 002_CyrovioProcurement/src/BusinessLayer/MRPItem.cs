@@ -23,8 +23,7 @@ namespace Cyrovio.Procurement.BusinessLayer {
         /// check on ItemID rejects 0.
         /// </summary>
         internal static MRPItem Make(ROSEDBProcurementEntities context) {
-            var ret = new MRPItem(context, null);
-            return ret;
+            return new MRPItem(context, null);
         }
 
         /// <summary>

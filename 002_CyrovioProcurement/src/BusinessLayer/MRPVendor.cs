@@ -22,8 +22,7 @@ namespace Cyrovio.Procurement.BusinessLayer {
         /// Creates an unsaved vendor entry with default field values.
         /// </summary>
         internal static MRPVendor Make(ROSEDBProcurementEntities context) {
-            var ret = new MRPVendor(context, null);
-            return ret;
+            return new MRPVendor(context, null);
         }
 
         /// <summary>

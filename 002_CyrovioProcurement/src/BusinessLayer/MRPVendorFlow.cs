@@ -29,8 +29,7 @@ namespace Cyrovio.Procurement.BusinessLayer
         #region Public static methods
         internal static MRPVendorFlow Make(ROSEDBProcurementEntities context)
         {
-            MRPVendorFlow instance = new MRPVendorFlow(context, null);
-            return instance;
+            return new MRPVendorFlow(context, null);
         }
         /// <summary>
         /// Returns null when no entity is given, so callers can tell "not found" from "new".
@@ -220,8 +219,8 @@ namespace Cyrovio.Procurement.BusinessLayer
                 // Stays null until an MRP vendor is attached, then is cached.
                 if (vendorInfo == null && Entity.TMRPVendor != null)
                 {
-                    Ref<int?> mrpRef = new Ref<int?>(() => Entity.TMRPVendor.VendorID, (a) => Entity.TMRPVendor.VendorID = a.Value);
-                    vendorInfo = new RelationHandler<Vendor>(mrpRef, Vendor.Make(this.Context, Entity.TMRPVendor.TVendor));
+                    Ref<int?> vendorRef = new Ref<int?>(() => Entity.TMRPVendor.VendorID, (a) => Entity.TMRPVendor.VendorID = a.Value);
+                    vendorInfo = new RelationHandler<Vendor>(vendorRef, Vendor.Make(this.Context, Entity.TMRPVendor.TVendor));
                 }
                 return vendorInfo;
             }

@@ -15,8 +15,6 @@ namespace Cyrovio.Procurement.BusinessLayer
     using ProcFlowTab = Cyrovio.Procurement.DataAccessLayer.TApprovalFlow;
     using ProcTabContext = Cyrovio.Procurement.DataAccessLayer.ROSEDBProcurementEntities;
     
-    
-    using T = Cyrovio.Procurement.BusinessLayer.OfferApprovalFlow;
 
     /// <summary>
     /// Business wrapper over one TApprovalFlow row, exposing its fields and filling creation audit
@@ -35,22 +33,21 @@ namespace Cyrovio.Procurement.BusinessLayer
         /// <summary>
         /// Makes a wrapper around a fresh, unsaved row.
         /// </summary>
-        internal static T Make(ProcTabContext context)
+        internal static OfferApprovalFlow Make(ProcTabContext context)
         {
-            T obj = new T(context, null);
-            return obj;
+            return new OfferApprovalFlow(context, null);
         }
 
         /// <summary>
         /// Returns null rather than a wrapper when there is no row to wrap, so callers must check
         /// the result.
         /// </summary>
-        internal static T Make(ProcTabContext context, IEntity entity, string entityProp = null)
+        internal static OfferApprovalFlow Make(ProcTabContext context, IEntity entity, string entityProp = null)
         {
             if (entity == null)
                 return null;
 
-            T obj = new T(context, entity, entityProp);
+            OfferApprovalFlow obj = new OfferApprovalFlow(context, entity, entityProp);
             if (obj.Entity == null)
                 return null;
             return obj;

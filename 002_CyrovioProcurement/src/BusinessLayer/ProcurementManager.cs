@@ -266,7 +266,7 @@ namespace Cyrovio.Procurement.BusinessLayer
                 .Select(a => new MRDocument()
                 {
                     Id = a.Id,
-                    MrProjId = a.MrProjId ?? a.MrProjId.Value,
+                    MrProjId = a.MrProjId.Value,
                     MrShortName=a.MrShortName,
                     MrTitle=a.MrTitle,
                     DisciplineId=a.DisciplineId,

@@ -28,8 +28,7 @@ namespace Cyrovio.Procurement.BusinessLayer
         #region Public static methods
         internal static TBE Make(ROSEDBProcurementEntities context)
         {
-            TBE instance = new TBE(context, null);
-            return instance;
+            return new TBE(context, null);
         }
         /// <summary>
         /// Returns null rather than an empty wrapper when no entity is given, so callers can tell

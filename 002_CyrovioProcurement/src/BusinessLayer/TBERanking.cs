@@ -22,8 +22,6 @@ namespace Cyrovio.Procurement.BusinessLayer
     using ProcVendorTab = Cyrovio.Procurement.DataAccessLayer.TVendor;
     using ProcTabContext = Cyrovio.Procurement.DataAccessLayer.ROSEDBProcurementEntities;
 
-    using T = Cyrovio.Procurement.BusinessLayer.TBERanking;
-
     /// <summary>
     /// Business wrapper over one technical evaluation ranking, linking a requisition vendor to a
     /// TBE.
@@ -107,9 +105,9 @@ namespace Cyrovio.Procurement.BusinessLayer
         /// Makes a new ranking under the given TBE; returns null when there is none, after building
         /// an unused wrapper.
         /// </summary>
-        internal static T Make(ProcTabContext context, ProcTBETab tbe)
+        internal static TBERanking Make(ProcTabContext context, ProcTBETab tbe)
         {
-            T obj = new T(context, null);
+            TBERanking obj = new TBERanking(context, null);
             if (tbe == null)
                 return null;
             
@@ -122,12 +120,12 @@ namespace Cyrovio.Procurement.BusinessLayer
         /// Wraps an existing row and attaches it to the TBE; any null input yields null instead of
         /// a partial wrapper.
         /// </summary>
-        internal static T Make(ProcTabContext context, ProcTBETab tbe, IEntity entity, string entityProp = null)
+        internal static TBERanking Make(ProcTabContext context, ProcTBETab tbe, IEntity entity, string entityProp = null)
         {
             if (entity == null)
                 return null;
 
-            T obj = new T(context, entity, entityProp);
+            TBERanking obj = new TBERanking(context, entity, entityProp);
             if (obj.Entity == null)
                 return null;
 
