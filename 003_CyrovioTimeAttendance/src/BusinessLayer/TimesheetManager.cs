@@ -130,9 +130,9 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
         {
             DateTime s = start.ToLocalTime().Date;
             DateTime e = end.ToLocalTime().Date;
-            // Only these event types count as task entries, and status 6 is left out. The end
-            // bound is exclusive.
-            return (from a in (from p in Context.TTimeSheets.Where(a => a.CreationUserID == userId && (a.EventType <= 2 || a.EventType == 5) && a.CurrentStatus != 6 &&
+            // Only these event types count as task entries, and rejected ones are left out. The
+            // end bound is exclusive.
+            return (from a in (from p in Context.TTimeSheets.Where(a => a.CreationUserID == userId && (a.EventType <= (int)EventType.Task || a.EventType == (int)EventType.Overtime) && a.CurrentStatus != (int)TimesheetStatus.Rejected &&
                                                                         ((((a.StartDate >= start) && (a.EndDate < end)))//end condition added for exclusive nature of end date
                                                                    ))
                     orderby p.ID descending
@@ -154,9 +154,9 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
 
         public List<TimesheetReport> GetAllRequests(DateTime start, DateTime end, bool allUser)
         {
-            // Only event types above 2, which are the requests rather than task entries, are
-            // listed. Status 5 rows are included only when allUser is true.
-            return (from a in (from p in Context.VTimesheets.Where(a => a.StartDate >= start && a.EndDate < end && a.EventType > 2 && (allUser || a.CurrentStatus != 5))
+            // Only event types above Task, which are the requests rather than task entries, are
+            // listed. Rows in Editing are included only when allUser is true.
+            return (from a in (from p in Context.VTimesheets.Where(a => a.StartDate >= start && a.EndDate < end && a.EventType > (int)EventType.Task && (allUser || a.CurrentStatus != (int)TimesheetStatus.Editing))
                                orderby p.ID descending
                                select p).ToList()
                     select TimesheetReport.Make(Context, a)).ToList();
@@ -316,7 +316,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             // gives 1 + Math.Round(0.75, 1) = 1.8. Whole days in a span add nothing. With no
             // matching rows the sum is 0.
             plan.actualTaskTime = (from p in Context.TTimeSheets.Where(x => x.TaskID == taskId).ToList()
-                                   select (decimal)(p.EndDate - p.StartDate).Hours + Math.Round((decimal)(p.EndDate - p.StartDate).Minutes / 60, 1)).Sum();
+                                   select (p.EndDate - p.StartDate).Hours + Math.Round((decimal)(p.EndDate - p.StartDate).Minutes / 60, 1)).Sum();
             return plan;
         }
 
@@ -325,9 +325,8 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
         /// </summary>
         public List<TimeSheet> GetProjectTaskTimesheets(Guid projectId)
         {
-            List<TimeSheet> res = (from a in Context.TTimeSheets.Where(x => x.ProjectID == projectId && x.TaskID != null).ToList()
-                                   select TimeSheet.Make(Context, a)).ToList();
-            return res;
+            return (from a in Context.TTimeSheets.Where(x => x.ProjectID == projectId && x.TaskID != null).ToList()
+                    select TimeSheet.Make(Context, a)).ToList();
         }
         #endregion
     }
