@@ -260,8 +260,8 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
 
             // Both calls take a fresh copy of the list, so changes to SectionActivities during the
             // sync do not affect it.
-            AddToEntityCollection(Entity.TSectionActivities, SectionActivities.Cast<SectionActivity>().ToList(), ref errors);
-            DeleteFromEntityCollection(Entity.TSectionActivities, SectionActivities.Cast<SectionActivity>().ToList(), ref errors);
+            AddToEntityCollection(Entity.TSectionActivities, SectionActivities.ToList(), ref errors);
+            DeleteFromEntityCollection(Entity.TSectionActivities, SectionActivities.ToList(), ref errors);
         }
 
 

@@ -25,9 +25,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
         }
         internal static TimeSheet Make(ROSEDBTimeSheetEntities context)
         {
-            var item = new TimeSheet(context, null);
-
-            return item;
+            return new TimeSheet(context, null);
         }
         internal static TimeSheet Make(ROSEDBTimeSheetEntities context, Cyrovio.Common.DataAccessLayer.IEntity entity, string entityProp = null)
         {

@@ -29,9 +29,9 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             // Returns null rather than an empty report when no entity is given, unlike the
             // one-argument overload.
             if (entity == null) return null;
-            TimesheetReport group = new TimesheetReport(context, entity, entityProp);
-            if (group.Entity == null) return null;
-            return group;
+            TimesheetReport report = new TimesheetReport(context, entity, entityProp);
+            if (report.Entity == null) return null;
+            return report;
         }
         public string Title { get { return Entity.Title; } }
         /// <summary>

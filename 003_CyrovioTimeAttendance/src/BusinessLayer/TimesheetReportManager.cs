@@ -103,7 +103,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
                                PlanManHour = before.PlanManHour,
                            }).ToList();
 
-            var actualsList = (from before in planned
+            var plannedList = (from before in planned
                                group before by new { before.ProjectName, before.Discipline } into grp
                                select new DisiplinePlan()
                                {
@@ -113,7 +113,7 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
                                }).ToList();
 
             // Copies the actual hours onto each planned pair by project and discipline.
-            foreach (var item in actualsList)
+            foreach (var item in plannedList)
             {
                 var actual_ = actual.FirstOrDefault(x => x.project == item.project && x.discipline == item.discipline);
                 item.actualTaskTime = (actual_ != null ? actual_.actualTaskTime : 0);
@@ -123,12 +123,12 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
 
 
             var result = new List<DisiplinePlan>();
-            result.AddRange(actualsList);
+            result.AddRange(plannedList);
             // Adds actual pairs that have no plan row. The lookup in this loop finds item itself,
             // so its figures stay as they are.
             foreach (var item in actual)
             {
-                if (actualsList.FirstOrDefault(t => t.discipline == item.discipline && t.project == item.project) == null)
+                if (plannedList.FirstOrDefault(t => t.discipline == item.discipline && t.project == item.project) == null)
                 {
                     var data = actual.FirstOrDefault(x => x.project == item.project && x.discipline == item.discipline);
                     item.actualTaskTime = (data != null ? data.actualTaskTime : 0);
@@ -165,8 +165,8 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
 
             List<DateMonthDay> monthList = GetMonthDate(start, end);
 
-            var actualsList = (from actual in planned
-                               group actual by new { actual.Discipline } into grp
+            var plannedList = (from row in planned
+                               group row by new { row.Discipline } into grp
                                select new PlannedTimeReport()
                                {
                                    // Each discipline keeps its plan periods and the highest row ID
@@ -183,27 +183,27 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
                                }
                                ).ToList();
 
-            actualsList = (from raw in actualsList
+            plannedList = (from raw in plannedList
                            select new PlannedTimeReport()
                            {
                                ID = raw.ID,
                                Discipline = raw.Discipline,
-                               TimeDuration = (from actualItem in raw.TimeDuration
+                               TimeDuration = (from period in raw.TimeDuration
                                                select new TimeDuration()
                                                {
-                                                   StartDate = actualItem.StartDate.Date,
-                                                   EndDate = actualItem.EndDate.Date,
-                                                   PlanManHour = actualItem.PlanManHour,
-                                                   DaysInMonth = getDateMonthDays(actualItem.StartDate.Date, actualItem.EndDate.Date),
-                                                   DurationDays = (actualItem.EndDate - actualItem.StartDate).TotalDays + 1,
-                                                   PlanManHourDay = actualItem.PlanManHour / (decimal)((actualItem.EndDate - actualItem.StartDate).TotalDays + 1),
+                                                   StartDate = period.StartDate.Date,
+                                                   EndDate = period.EndDate.Date,
+                                                   PlanManHour = period.PlanManHour,
+                                                   DaysInMonth = getDateMonthDays(period.StartDate.Date, period.EndDate.Date),
+                                                   DurationDays = (period.EndDate - period.StartDate).TotalDays + 1,
+                                                   PlanManHourDay = period.PlanManHour / (decimal)((period.EndDate - period.StartDate).TotalDays + 1),
                                                }).ToList()
                            }
                            ).ToList();
 
             var result = new List<DisiplinePlan>();
             decimal result_;
-            foreach (var item in actualsList)
+            foreach (var item in plannedList)
             {
                 // Gives one row for each discipline and month of the window, including months with
                 // zero hours.
@@ -279,13 +279,13 @@ namespace Cyrovio.TimeAttendance.BusinessLayer
             // Walks the months from start's to end's one at a time, each with its own year.
             for (DateTime month = new DateTime(start.Year, start.Month, 1); month <= end; month = month.AddMonths(1))
             {
-                var dateList = new DateMonthDay();
-                dateList.Month = month.Month;
-                dateList.year = month.Year;
+                var monthDay = new DateMonthDay();
+                monthDay.Month = month.Month;
+                monthDay.year = month.Year;
                 DateTime first = month < start ? start : month;
                 DateTime last = month.AddMonths(1).AddDays(-1) > end ? end : month.AddMonths(1).AddDays(-1);
-                dateList.MonthDay = (int)(last - first).TotalDays + 1;
-                result.Add(dateList);
+                monthDay.MonthDay = (int)(last - first).TotalDays + 1;
+                result.Add(monthDay);
             }
             return result;
         }
