@@ -16,8 +16,7 @@ namespace Cyrovio.AttachFile.BusinessLayer
             : base(context, entity ?? new DataAccess.TAttachedFile(), entityPropName) { }
         internal static AttachedFile Make(DataAccess.ROSEDBFileEntities context)
         {
-            AttachedFile item = new AttachedFile(context, null);
-            return item;
+            return new AttachedFile(context, null);
         }
 
         internal static AttachedFile Make(DataAccess.ROSEDBFileEntities context, IEntity entity, string entityProp = null)
