@@ -11,6 +11,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
     using Cyrovio.BaseInfo.BusinessLayer;
     using Cyrovio.Common.BusinessLayer.Exceptions;
     using Cyrovio.Common.BusinessLayer;
+    using Cyrovio.Common.BusinessLayer.Enums;
     using Cyrovio.Api.Common.Controllers;
     using Cyrovio.AttachFile.BusinessLayer;
     using System.Linq;
@@ -96,7 +97,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         public ResponseMessageResult PurposeOfIssues()
         {
             var manager = new BaseInfoManager();
-            var list = manager.GetPurposeOfIssues(1).Select(e => new LookupValue { id = e.ID, title = e.Title }).ToList();
+            var list = manager.GetPurposeOfIssues((int)PurposeOfIssueType.Issue).Select(e => new LookupValue { id = e.ID, title = e.Title }).ToList();
 
             var response = new ListResultModel<LookupValue>();
             response.data = list;
@@ -119,7 +120,7 @@ namespace Cyrovio.Api.Baseinfo.Controllers
         {
             var responseData = new Dictionary<string, List<LookupValue>>();
             var manager = new BaseInfoManager();
-            var list = manager.GetPurposeOfIssues(2).Select(e => new LookupValue { id = e.ID, title = e.Title }).ToList();
+            var list = manager.GetPurposeOfIssues((int)PurposeOfIssueType.Approval).Select(e => new LookupValue { id = e.ID, title = e.Title }).ToList();
             responseData.Add("documentStatus", list);
             list = manager.GetDocumentTypes().Select(e => new LookupValue { id = e.ID, title = e.Title }).ToList();
             responseData.Add("documentType", list);

@@ -220,8 +220,8 @@ namespace Cyrovio.API.Common.Models
             // type leaves documentNo null.
             if(entity.EntityType == EntityType.PlannedTask)
             {
-                Cyrovio.Task.BusinessLayer.TaskManager manager_p = new Cyrovio.Task.BusinessLayer.TaskManager();
-                Cyrovio.Task.BusinessLayer.PlannedTask task = manager_p.MakePlannedTaskInstance();
+                Cyrovio.Task.BusinessLayer.TaskManager taskManager = new Cyrovio.Task.BusinessLayer.TaskManager();
+                Cyrovio.Task.BusinessLayer.PlannedTask task = taskManager.MakePlannedTaskInstance();
                 task.ID = entityId;
                 task.FillFromContext();
                 this.documentNo = task.DocumentNo;
@@ -373,9 +373,9 @@ namespace Cyrovio.API.Common.Models
                 IDCDistribution newd = idcEntity.MakeIDCDistribution();
                 // Each distribution must carry a discipline; a null discipline throws here.
                 newd.DesciplineID = dist.discipline.id;
-                // A response status of 0 means the client gave none and is replaced by 2; any
-                // other value is cast as-is.
-                newd.ResponseStatus = (Cyrovio.Common.BusinessLayer.Enums.IDCResponseStatus)(dist.responseStatus == 0 ? 2 : dist.responseStatus);
+                // A response status of 0 means the client gave none and is replaced by NoComment;
+                // any other value is cast as-is.
+                newd.ResponseStatus = (Cyrovio.Common.BusinessLayer.Enums.IDCResponseStatus)(dist.responseStatus == 0 ? (int)Cyrovio.Common.BusinessLayer.Enums.IDCResponseStatus.NoComment : dist.responseStatus);
                 // Client dates are converted to server local time before storing.
                 newd.DueDate = dist.dueDate?.ToLocalTime();
                 newd.Comment = dist.comment;

@@ -93,18 +93,18 @@ using Cyrovio.Procurement.BusinessLayer;
             var deliver = new SmtpMessageDelivery(true, 5000);
             foreach (IDCDistribution distribution in idc.IDCDistributions)
             {
-                // Only the first user with role 7 for that discipline on the project is mailed. If
+                // Only the first Task Bank user for that discipline on the project is mailed. If
                 // there is no such user, that discipline gets no mail and no error is raised.
-                Cyrovio.Common.BusinessLayer.User.User user = this.commonManager.GetUsersByRoles(idc.ProjectID, 7, distribution.DesciplineID).FirstOrDefault();
+                Cyrovio.Common.BusinessLayer.User.User user = this.commonManager.GetUsersByRoles(idc.ProjectID, (int)DefaultWorkFlowUserRole.TaskBank, distribution.DesciplineID).FirstOrDefault();
                 if (user != null)
                 {
-                    var serializedMail = new Message();
-                    serializedMail.Subject = subject;
-                    serializedMail.Body = MakeMessageBody(user,idc);
-                    serializedMail.To = user.EMail;
+                    var mail = new Message();
+                    mail.Subject = subject;
+                    mail.Body = MakeMessageBody(user,idc);
+                    mail.To = user.EMail;
                     // Each send runs in turn, so one slow or failing send affects the
                     // distributions after it.
-                    deliver.Send(serializedMail, null);
+                    deliver.Send(mail, null);
                 }
 
             }
@@ -122,26 +122,25 @@ using Cyrovio.Procurement.BusinessLayer;
 
             if (user != null)
             {
-                var serializedMail = new Message();
-                serializedMail.Subject = subject;
-                serializedMail.Body = MakeMessageBody(user, idc);
-                serializedMail.To = user.EMail;
-                deliver.Send(serializedMail, null);
+                var mail = new Message();
+                mail.Subject = subject;
+                mail.Body = MakeMessageBody(user, idc);
+                mail.To = user.EMail;
+                deliver.Send(mail, null);
             }
         }
 
         private string MakeVendorOfferSubject(IDC idc)
         {
             ProcurementManager manager = new ProcurementManager();
-            MRPVendorFlow vMrap = manager.MakeMRPVendorFlowInstance();
-            vMrap.ID = idc.EntityID;
-            vMrap.FillFromContext();
+            MRPVendorFlow vendorFlow = manager.MakeMRPVendorFlowInstance();
+            vendorFlow.ID = idc.EntityID;
+            vendorFlow.FillFromContext();
 
             // Subject format is "project - MRP number - MRP title". It needs the project and the
             // linked requisition record to load.
-            string subject = this.commonManager.GetProjectById(idc.ProjectID).ProjectName + " - " + vMrap.MRPInfo.DomainEntity.MRPNo
-                + " - " + vMrap.MRPInfo.DomainEntity.Title;
-            return subject;
+            return this.commonManager.GetProjectById(idc.ProjectID).ProjectName + " - " + vendorFlow.MRPInfo.DomainEntity.MRPNo
+                + " - " + vendorFlow.MRPInfo.DomainEntity.Title;
         }
 
         private string MakeVendorDocumentSubject(IDC idc)
@@ -153,9 +152,8 @@ using Cyrovio.Procurement.BusinessLayer;
 
             // Subject format is "project - document number - document description" from the vendor
             // transmittal.
-            string subject = this.commonManager.GetProjectById(idc.ProjectID).ProjectName + " - " + vDoc.VPISInfo.DomainEntity.DocumentNo
+            return this.commonManager.GetProjectById(idc.ProjectID).ProjectName + " - " + vDoc.VPISInfo.DomainEntity.DocumentNo
                 + " - " + vDoc.VPISInfo.DomainEntity.Description;
-            return subject;
         }
 
         private string MakeTaskDocumentSubject(IDC idc)
@@ -166,17 +164,16 @@ using Cyrovio.Procurement.BusinessLayer;
             task.FillFromContext();
 
             // Subject format is "project - task document number - task document title".
-            string subject = this.commonManager.GetProjectById(idc.ProjectID).ProjectName + " - " + task.DocumentNo
+            return this.commonManager.GetProjectById(idc.ProjectID).ProjectName + " - " + task.DocumentNo
                 + " - " + task.DocumentTitle;
-            return subject;
         }
 
         private string MakeMessageBody(Cyrovio.Common.BusinessLayer.User.User user, IDC idc)
         {
             StringBuilder builder = new StringBuilder();
-            // A SexID of 4 gives "Ms."; every other value, including unset, gives "Mr.".
-            String sess = (user.SexID == 4) ? "Ms. " : "Mr. ";
-            builder.Append("Dear "+ sess + user.LastName);
+            // A female SexID gives "Ms."; every other value, including unset, gives "Mr.".
+            String title = (user.SexID == (int)Cyrovio.Common.BusinessLayer.User.Sex.Female) ? "Ms. " : "Mr. ";
+            builder.Append("Dear "+ title + user.LastName);
             builder.Append("<br/>");
             builder.Append("<br/>");
             builder.Append("Please check following link:");

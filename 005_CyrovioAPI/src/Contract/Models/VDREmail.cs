@@ -140,9 +140,9 @@ namespace Cyrovio.Api.Contract.Models
         private string MakeMessageBody(User user, VendorTransmittalDocument document)
         {
             StringBuilder sb = new StringBuilder();
-            // A SexID of 4 gives "Ms."; every other value, including unknown ones, gives "Mr.".
-            var stmail = (user.SexID == 4)? "Ms. " : "Mr. ";
-            sb.Append("Dear " + stmail + user.LastName);
+            // A female SexID gives "Ms."; every other value, including unknown ones, gives "Mr.".
+            var title = (user.SexID == (int)Sex.Female)? "Ms. " : "Mr. ";
+            sb.Append("Dear " + title + user.LastName);
             sb.Append("<br/>");
             sb.Append("<br/>");
             sb.Append("Please check following link:");

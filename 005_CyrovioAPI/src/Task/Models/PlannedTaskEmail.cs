@@ -149,9 +149,7 @@ namespace Cyrovio.Api.Task.Models
                         userEmailList.Add(user);
 
                         // Rejected_HQA maps to QA, Rejected_PM to AM, and Rejected_EM to DCC.
-                        var rejectMessageHeader = ((myTask.CurrentState == PlannedTaskStatus.Rejected_HQA) ? "Rejected By QA - " : (myTask.CurrentState == PlannedTaskStatus.Rejected_PM) ? "Rejected By AM - " : "Rejected By DCC - ") + message;
-
-                        message = rejectMessageHeader;
+                        message = ((myTask.CurrentState == PlannedTaskStatus.Rejected_HQA) ? "Rejected By QA - " : (myTask.CurrentState == PlannedTaskStatus.Rejected_PM) ? "Rejected By AM - " : "Rejected By DCC - ") + message;
 
                         SendEmail(userEmailList, myTask, message);
                         break;
@@ -213,8 +211,8 @@ namespace Cyrovio.Api.Task.Models
         private static string MakeMessageBody(User user, PlannedTask task)
         {
             StringBuilder msg = new StringBuilder();
-            // SexID 4 selects "Ms.", and every other value gets "Mr.".
-            string title = ((user.SexID == 4) ? "Ms. " : "Mr. ");
+            // A female SexID selects "Ms.", and every other value gets "Mr.".
+            string title = ((user.SexID == (int)Sex.Female) ? "Ms. " : "Mr. ");
             // The last name is HTML-encoded because the body is HTML.
             msg.Append("Dear " + title + WebUtility.HtmlEncode(user.LastName));
             msg.Append("<br/>");
@@ -261,7 +259,7 @@ namespace Cyrovio.Api.Task.Models
         private static string MakeMessageBodyForManager(User user, PlannedTaskModel task)
         {
             StringBuilder msg = new StringBuilder();
-            string title = ((user.SexID == 4) ? "Ms. " : "Mr. ");
+            string title = ((user.SexID == (int)Sex.Female) ? "Ms. " : "Mr. ");
             msg.Append("Dear " + title + WebUtility.HtmlEncode(user.LastName));
             msg.Append("<br/>");
             msg.Append("<br/>");
@@ -292,7 +290,7 @@ namespace Cyrovio.Api.Task.Models
 
                 m.Subject = subject;
                 StringBuilder msg = new StringBuilder();
-                string title = ((recipient.SexID == 4) ? "Ms. " : "Mr. ");
+                string title = ((recipient.SexID == (int)Sex.Female) ? "Ms. " : "Mr. ");
                 msg.Append("Dear " + title + WebUtility.HtmlEncode(recipient.LastName));
                 msg.Append("<br/>");
                 msg.Append("<br/>");

@@ -53,7 +53,7 @@ namespace Cyrovio.API.TimeAttendance.Controllers
 
             if (temp.ID == 0)
             {
-                if (time.eventType > 2 && time.eventType != 5)
+                if (time.eventType > (int)EventType.Task && time.eventType != (int)EventType.Overtime)
                 {
                     var forceTimesheetlist = time.checkForcedTimesheet();
                     if (forceTimesheetlist.Count > 0)
@@ -81,7 +81,7 @@ namespace Cyrovio.API.TimeAttendance.Controllers
 
             if (temp.Save(ref errors))
             {
-                if (time.eventType > 2 &&
+                if (time.eventType > (int)EventType.Task &&
                         temp.CurrentStatus == TimesheetStatus.Unconfirmed &&
                         temp.State != States.Deleted)//نباید برای مرخصی یا ماموریت ایمیل ارسال شود و برای روز تعطیل کاربر هم درخواست خودکار تعطیل حذف شود. 08/10
                     EventEmail.SendEmail(temp.ID);
@@ -230,7 +230,7 @@ namespace Cyrovio.API.TimeAttendance.Controllers
                 TimeSheet timeSheet = tbm.MakeTimeSheetInstance();
                 timeSheet.ID = model.timeSheetId;
                 timeSheet.FillFromContext();
-                timeSheet.CurrentStatus = (TimesheetStatus)(int)model.status;
+                timeSheet.CurrentStatus = (TimesheetStatus)model.status;
                 if (!timeSheet.Save(ref errors))
                     return ResponseMessage(Request.CreateResponse(HttpStatusCode.InternalServerError, new ErrorParser().MakeErrorMessages(errors)));
                 if (timeSheet.CurrentStatus != TimesheetStatus.Confirmed &&

@@ -130,10 +130,10 @@ namespace Cyrovio.API.TimeSheet.Models
                     break;
 
                 case TimesheetStatus.Document:
-                    // The cast compares the numeric value of the event type. Only types above 2
+                    // The cast compares the numeric value of the event type. Only types above Task
                     // get Document, Approved and Editing notices, and these branches assume
                     // ProjectID is set.
-                    if ((int)timesheet.EventType > 2)
+                    if ((int)timesheet.EventType > (int)EventType.Task)
                     {
                         users = commonMger.GetUsersByRoles(timesheet.ProjectID.Value, (int)Position.ProjectManager, null);
                         timesheet.ApprovePosition = Position.ProjectManager;
@@ -142,7 +142,7 @@ namespace Cyrovio.API.TimeSheet.Models
                     break;
 
                 case TimesheetStatus.Approved:
-                    if ((int)timesheet.EventType > 2)
+                    if ((int)timesheet.EventType > (int)EventType.Task)
                     {
                         // Section-head selection is the same as in the project-manager branch
                         // above.
@@ -164,7 +164,7 @@ namespace Cyrovio.API.TimeSheet.Models
                     break;
 
                 case TimesheetStatus.Editing:
-                    if ((int)timesheet.EventType > 2)
+                    if ((int)timesheet.EventType > (int)EventType.Task)
                     {
                         // The recipient is the parent unit of whoever made the latest state
                         // change, not of the submitter.
@@ -182,9 +182,9 @@ namespace Cyrovio.API.TimeSheet.Models
                     user.FillFromContext();
                     users.Add(user);
 
-                    // Only event types 2 and below get the "Timesheet Activity - " prefix. The
+                    // Only event types up to Task get the "Timesheet Activity - " prefix. The
                     // rejecter's name comes from the newest state.
-                    subject = ((int)timesheet.EventType <= 2 ? "Timesheet Activity - " : "")
+                    subject = ((int)timesheet.EventType <= (int)EventType.Task ? "Timesheet Activity - " : "")
                         + timesheet.Title + " - at Date:  "
                         + timesheet.StartDate.ToLongDateString()
                         + " - Rejected By " + state.CreationUser;
