@@ -56,11 +56,11 @@ namespace Cyrovio.Api.Controllers
         [HttpPost]
         [JwtAuthentication]
         [Authorize]
-        public System.Web.Http.Results.ResponseMessageResult Delete([FromBody] MRPDocumentModel mrpItem)
+        public System.Web.Http.Results.ResponseMessageResult Delete([FromBody] MRPDocumentModel doc)
         {
             List<ServerError> error = new List<ServerError>();
 
-            MRPDocument entity = mrpItem.MakeFillDelete();
+            MRPDocument entity = doc.MakeFillDelete();
 
             if (entity.Remove())
             {

@@ -126,9 +126,9 @@ namespace Cyrovio.Api.Baseinfo.Models
         {
             this.id = entity.ID;
             // Casting to byte keeps only the low 8 bits, so enum values above 255 would wrap.
-            this.feild = (byte)(int)entity.Feild;
+            this.feild = (byte)entity.Feild;
             this.value = entity.Value;
-            this.conditionOprand = (byte)(int)entity.ConditionOprand;
+            this.conditionOprand = (byte)entity.ConditionOprand;
         }
     }
 }

@@ -68,8 +68,7 @@ namespace Cyrovio.Api.Contract.Controllers
 
             var data = manager.GetContractGuaranties(id).Select(e => new ContractGuarantyModel(e)).ToList();
             ListResultModel<ContractGuarantyModel> model = new ListResultModel<ContractGuarantyModel>();
-            var value = data;
-            model.data = value;
+            model.data = data;
 
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
 

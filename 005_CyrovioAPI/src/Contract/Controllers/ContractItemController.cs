@@ -69,8 +69,7 @@ namespace Cyrovio.Api.Contract.Controllers
 
             var data = manager.GetContractItems(id).Select(e => new ContractItemModel(e)).ToList();
             ListResultModel<ContractItemModel> model = new ListResultModel<ContractItemModel>();
-            var value = data;
-            model.data = value;
+            model.data = data;
 
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
 
@@ -100,8 +99,7 @@ namespace Cyrovio.Api.Contract.Controllers
 
             var data = manager.GetContractItems(id).Select(e => new LookupValue { id = e.ID, title = e.ItemTitle }).ToList();
             ListResultModel<LookupValue> model = new ListResultModel<LookupValue>();
-            var value = data;
-            model.data = value;
+            model.data = data;
 
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
 

@@ -68,8 +68,7 @@ namespace Cyrovio.Api.Contract.Controllers
 
             var data = manager.GetTermOfPayments(id).Select(e => new TermOfPaymentModel(e)).ToList();
             ListResultModel<TermOfPaymentModel> model = new ListResultModel<TermOfPaymentModel>();
-            var value = data;
-            model.data = value;
+            model.data = data;
 
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
 

@@ -68,8 +68,7 @@ namespace Cyrovio.Api.Contract.Controllers
 
             var data = manager.GetContractTransmittals(id).Select(e => new VendorTransmittalModel(e)).ToList();
             ListResultModel<VendorTransmittalModel> model = new ListResultModel<VendorTransmittalModel>();
-            var value = data;
-            model.data = value;
+            model.data = data;
 
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
 

@@ -112,8 +112,7 @@ namespace Cyrovio.Api.Contract.Models
             // The posted files are passed on as they are and get tied to the new step, not to the
             // document.
             approvalModel.flowAttachs = vendorAttachs;
-            var result = approvalModel.Save(ref error);            
-            return result;
+            return approvalModel.Save(ref error);
         }
 
 

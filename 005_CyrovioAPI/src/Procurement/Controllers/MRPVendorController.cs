@@ -31,11 +31,11 @@ namespace Cyrovio.Api.Procurement.Controllers
 
         [HttpPost]
         [JwtAuthentication]
-        public ResponseMessageResult Post([FromBody]MRPVendorModel mrpItem)
+        public ResponseMessageResult Post([FromBody]MRPVendorModel mrpVendor)
         {
             List<ServerError> errors = new List<ServerError>();
 
-            MRPVendor item = mrpItem.MakeFilledDomainEntity();
+            MRPVendor item = mrpVendor.MakeFilledDomainEntity();
             if (item.Save(ref errors))
                 return ResponseMessage(Request.CreateResponse(item.ID));
             else

@@ -15,11 +15,11 @@ namespace Cyrovio.Api.Procurement.Models
         public override void FillFromDomainEntity()
         {
             ProcurementManager jpm = new ProcurementManager();
-            ProcurementItem journal = jpm.MakeItemInstance();
-            journal.ID = id;
+            ProcurementItem item = jpm.MakeItemInstance();
+            item.ID = id;
 
-            if (journal.FillFromContext())
-                FillFromDomainEntity(journal);
+            if (item.FillFromContext())
+                FillFromDomainEntity(item);
         }
 
         public LookupValue unitOfMeasure { get; set; }

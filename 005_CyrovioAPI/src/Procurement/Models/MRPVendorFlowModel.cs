@@ -94,14 +94,14 @@ namespace Cyrovio.Api.Procurement.Models
             // offer being answered.
             if (entity.ParentID.HasValue)
             {
-                var dd = pm.GetApprovalFlows(entity.ParentID.Value, Cyrovio.Common.BusinessLayer.Enums.EntityType.MRPVendorFlow).OrderByDescending(x => x.ID)
+                var parentFlows = pm.GetApprovalFlows(entity.ParentID.Value, Cyrovio.Common.BusinessLayer.Enums.EntityType.MRPVendorFlow).OrderByDescending(x => x.ID)
                 .Select(a => new OfferApprovalModel(a)).ToList();
                 vendorOffer = new VendorOffer
                 {
                     fileDirection = entity.Parent.DomainEntity.FileDirection,
                     deadline = entity.Parent.DomainEntity.DeadLine,
-                    vendorAttachs = dd.Count > 0 ?
-                    am.GetAttachedFiles(dd.OrderBy(x => x.id).FirstOrDefault().id, Cyrovio.Common.BusinessLayer.Enums.EntityType.MRPVendorFlow).Select(a => new AttachedFileModel(a)).ToList() : new List<AttachedFileModel>()
+                    vendorAttachs = parentFlows.Count > 0 ?
+                    am.GetAttachedFiles(parentFlows.OrderBy(x => x.id).FirstOrDefault().id, Cyrovio.Common.BusinessLayer.Enums.EntityType.MRPVendorFlow).Select(a => new AttachedFileModel(a)).ToList() : new List<AttachedFileModel>()
                 };
             }
             // Only incoming letters (direction true) expose attachments; otherwise vendorAttachs
@@ -172,8 +172,7 @@ namespace Cyrovio.Api.Procurement.Models
                 expertUserId = toExpert?.id,
                 flowAttachs = vendorAttachs
             };
-            var flowResult = ra.Save(ref error);
-            return flowResult;
+            return ra.Save(ref error);
         }
 
 

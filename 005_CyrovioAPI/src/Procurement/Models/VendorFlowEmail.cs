@@ -59,16 +59,16 @@ namespace Cyrovio.Api.Procurement.Models
                     break;
                 case (int)ApprovalState.ANQAssessement2:
 
-                    UserManager mgrUser9 = new UserManager();
-                    User teamLeader9 = mgrUser9.MakeUserInstance();
+                    UserManager mgrExpertUser = new UserManager();
+                    User expertUser = mgrExpertUser.MakeUserInstance();
                     // Uses the newest flow that names an expert user, which can be an earlier
                     // stage than the latest; when no flow names one, nothing is sent.
                     var expertFlow = flows.FirstOrDefault(x => x.ExpertUserID != null);
                     if (expertFlow == null)
                         break;
-                    teamLeader9.ID = expertFlow.ExpertUserID.Value;
-                    teamLeader9.FillFromContext();
-                    users.Add(teamLeader9);
+                    expertUser.ID = expertFlow.ExpertUserID.Value;
+                    expertUser.FillFromContext();
+                    users.Add(expertUser);
                     SendEmail(users, vendorFlow, subject);
 
                     break;

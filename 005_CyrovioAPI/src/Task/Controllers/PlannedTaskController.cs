@@ -193,13 +193,13 @@ namespace Cyrovio.Api.Task.Controllers
   [HttpPost]
   public ResponseMessageResult TaskDocuments([FromBody]TaskFilter filter)
   {
-   var iTask = new TaskManager();
+   var taskManager = new TaskManager();
    var commonMgr = new CommonManager();
    var rev = commonMgr.GetProjectById(filter.projId).RevisionPrefix;
    DateTime? filterDueDate = filter.dueDate != null ? ((DateTime)filter.dueDate).ToLocalTime().AddDays(1) : (DateTime?)null;
    DateTime? filterStartDate = filter.startDate != null ? ((DateTime)filter.startDate).ToLocalTime() : (DateTime?)null;
 
-   var documents = iTask.GetTaskDocuments(filter.projectId, filterDueDate, filterStartDate).Select(e => new PlannedTaskModel
+   var documents = taskManager.GetTaskDocuments(filter.projectId, filterDueDate, filterStartDate).Select(e => new PlannedTaskModel
    {
     id = e.Id,
     documentNo = e.DocShortName,
@@ -225,10 +225,10 @@ namespace Cyrovio.Api.Task.Controllers
   [HttpPost]
   public ResponseMessageResult CreatedTasks([FromBody]TaskFilter filter)
   {
-   var iTask = new TaskManager();
+   var taskManager = new TaskManager();
 
    DateTime? filterDueDate = filter.dueDate != null ? ((DateTime)filter.dueDate).ToLocalTime().AddDays(1) : (DateTime?)null;
-   var tasks = iTask.GetCreatedPlannedTasks(filter.projId , filterDueDate).Select(e => new SummaryPlannedTaskModel(e)).ToList();
+   var tasks = taskManager.GetCreatedPlannedTasks(filter.projId , filterDueDate).Select(e => new SummaryPlannedTaskModel(e)).ToList();
    var result = new ListResultModel<SummaryPlannedTaskModel>();
    result.data = tasks;
    return ResponseMessage(Request.CreateResponse(HttpStatusCode.OK, result));
@@ -277,14 +277,14 @@ namespace Cyrovio.Api.Task.Controllers
 
    if (project.pmProjectId != 0)
    {
-    rolesIs = project.roles.Where(p => p.disciplineId != null).Select(e => (int?)e.disciplineId).ToList();
+    rolesIs = project.roles.Where(p => p.disciplineId != null).Select(e => e.disciplineId).ToList();
     var idmManager = new IdcManager();
     if (rolesIs.Count>0)
     {
       var timesheetMngr = new TimesheetManager();
 
       timesheets = timesheetMngr.GetProjectTaskTimesheets(project.id);
-     projectIdcList = idmManager.GetIDCByType(project.id, rolesIs.Where(x => x.HasValue).Select(x => (int)x.Value).ToList(), EntityType.PlannedTask).Select(x => x.EntityID).ToList();
+     projectIdcList = idmManager.GetIDCByType(project.id, rolesIs.Where(x => x.HasValue).Select(x => x.Value).ToList(), EntityType.PlannedTask).Select(x => x.EntityID).ToList();
     }
     var projectTask = taskManager.GetPlannedTasksByIds(project.id , projectIdcList).Select(e => new TimesheetTaskModel(e)).ToList();
      projectTask.ForEach(x => x.taskType = (byte)TaskType.RoleTask);

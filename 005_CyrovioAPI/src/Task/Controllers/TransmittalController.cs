@@ -21,9 +21,9 @@ namespace Cyrovio.Api.Task.Controllers
         [HttpGet]
         protected override ResponseMessageResult makeGetSingleResponse(int id)
         {
-            DocumentManager test = new DocumentManager();
+            DocumentManager documentManager = new DocumentManager();
 
-            Transmittal transmittal = test.MakeTransmittalInstance();
+            Transmittal transmittal = documentManager.MakeTransmittalInstance();
             var model = new SingleResultModel<TransmittalModel>();
             if (fillFromContext(transmittal, id))
                 model.model = new TransmittalModel(transmittal);

@@ -20,9 +20,9 @@ namespace Cyrovio.Api.Task.Controllers
         [HttpGet]
         protected override ResponseMessageResult makeGetSingleResponse(int id)
         {
-            DocumentManager test = new DocumentManager();
+            DocumentManager documentManager = new DocumentManager();
 
-            TransmittalDocument transmittalDocument = test.MakeTransmittalDocInstance();
+            TransmittalDocument transmittalDocument = documentManager.MakeTransmittalDocInstance();
             var model = new SingleResultModel<TransmittalDocumentModel>();
             if (fillFromContext(transmittalDocument, id))
                 model.model = new TransmittalDocumentModel(transmittalDocument);

@@ -202,13 +202,13 @@ namespace Cyrovio.Api.Task.Models
             plannedTask.DisciplineID = this.disciplineId;
             plannedTask.DisciplineName = this.disciplineName;
             plannedTask.DueDate = this.dueDate?.ToLocalTime();
-            plannedTask.Priority = (Cyrovio.Common.BusinessLayer.Enums.Priority)(int)(byte)this.priority.id;
+            plannedTask.Priority = (Cyrovio.Common.BusinessLayer.Enums.Priority)(byte)this.priority.id;
             plannedTask.ProjectID = this.projectId;
             plannedTask.Revision = this.revision;
             plannedTask.StartDate = this.startDate != null ? this.startDate : DateTime.Now.Date;
             plannedTask.DocumentNo = this.documentNo;
             plannedTask.DocumentTitle = this.documentTitle;
-            plannedTask.CurrentState = (Cyrovio.Common.BusinessLayer.Enums.PlannedTaskStatus)(int)(byte)this.currentState;
+            plannedTask.CurrentState = (Cyrovio.Common.BusinessLayer.Enums.PlannedTaskStatus)(byte)this.currentState;
             plannedTask.TaskType = Cyrovio.Common.BusinessLayer.Enums.TaskType.PlannedTask;
             plannedTask.ParentID = this.parentId;
             plannedTask.FileDirection = this.fileDirection;

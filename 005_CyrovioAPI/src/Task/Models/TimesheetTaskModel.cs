@@ -30,10 +30,10 @@ namespace Cyrovio.Api.Task.Models
         }
 
         #endregion
-        private TimesheetManager timesheetList;
+        private TimesheetManager timesheetManager;
         #region Properties
 
-        private List<TimeSheet> MyProptimesheetListerty { get; set; }
+        private List<TimeSheet> TimesheetList { get; set; }
         public string documentNo { get; set; }
 
         public int taskType { get; set; }

@@ -276,20 +276,18 @@ namespace Cyrovio.Api.TimeAttendance.Controllers
         public ResponseMessageResult DisiplinePlanReport([FromBody] TimeSheetFilter filter)
         {
             var manager = new TimesheetReportManager();
-            var timesheetod = new List<DisiplinePlan>();
-            timesheetod = manager.DisiplinePlanReport(filter.startDate.ToLocalTime(), filter.endDate.ToLocalTime());
+            var plans = manager.DisiplinePlanReport(filter.startDate.ToLocalTime(), filter.endDate.ToLocalTime());
             var model = new ListResultModel<DisiplinePlan>();
-            model.data = timesheetod;
+            model.data = plans;
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
         }
         [HttpGet]
         public ResponseMessageResult DisiplinePlanResourcesReport()
         {
             var manager = new TimesheetReportManager();
-            var timesheetod = new List<DisiplinePlan>();
-            timesheetod = manager.DisiplinePlanResourcesReport();
+            var plans = manager.DisiplinePlanResourcesReport();
             var model = new ListResultModel<DisiplinePlan>();
-            model.data = timesheetod;
+            model.data = plans;
             return ResponseMessage(Request.CreateResponse(System.Net.HttpStatusCode.OK, model));
         }
         [HttpGet]
