@@ -123,8 +123,8 @@ namespace Cyrovio.Task.BusinessLayer
 				case (int)DefaultWorkFlowUserRole.TaskBank:
 					var us = UserManager.GetCurrentUser();
 					// Tasks in the role's discipline are shown if either condition holds. The task
-					// is assigned or with the expert, regardless of user. Or it was rejected after
-					// the PSL and the user created the oldest approval of the task.
+					// is assigned or with the expert, regardless of user. Or a reviewer other than
+					// the PSL rejected it and the user created the oldest approval of the task.
 					temp = result
 						.Where(x => x.DisciplineID == role.DisciplineID &&
 									((x.TaskStatus == (int)PlannedTaskStatus.Assigned || x.TaskStatus == (int)PlannedTaskStatus.AssignedToExpert)
